@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Media3D;
+using static WeldNode.Module.DataClass;
+using System.Xml.Serialization;
+using System.Timers;
+using System.Runtime.CompilerServices;
+using static WeldNode.App;
+
+namespace WeldNode
+{
+    /// <summary>
+    /// Page_Other.xaml 的交互逻辑
+    /// </summary>
+    public partial class Page_Other : UserControl
+    {
+        public Page_Other()
+        {
+            InitializeComponent();
+            // With the page as binding source, the settings text boxes and buttons bind to members
+            // of this class.
+            DataContext = this;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WeldNodeApp
+{
+    public partial class App : Application
+    {
+    }
+}
