@@ -113,6 +113,11 @@ namespace Toolbar1
             "String"
         };
 
+        public MainPage()
+        {
+            InitializeComponent();
+        }
+
         public void InitializeToolbar(TMcraftToolbarAPI _toolbarUI)
         {
             // The entry list comes from index 1 of the robot constant's Value property; everything
@@ -182,6 +187,27 @@ namespace Toolbar1
                     }
                 }
             );
+        }
+
+        /// <summary>
+        /// Writes the current selection as one line of JSON, {"Selected":N}, to the settings file;
+        /// N is -1 when nothing is selected.
+        /// </summary>
+        private void CreateSettingFile()
+        {
+            SettingFileJsonObject settingFileJsonObject = new SettingFileJsonObject()
+            {
+                Selected = VariablesGrid.SelectedIndex
+            };
+            File.WriteAllText(_settingFilePath, JsonSerializer.Serialize(settingFileJsonObject), Encoding.UTF8);
+        }
+
+        /// <summary>
+        /// Saves each selection the user makes, so it is restored at the next start.
+        /// </summary>
+        private void VariablesGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            CreateSettingFile();
         }
     }
 }

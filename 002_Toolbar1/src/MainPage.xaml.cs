@@ -40,7 +40,13 @@ namespace Toolbar1
             public int FilterTime { get; set; }
         }
 
-        public ObservableCollection<string> TypeOptions { get; set; }
+        public ObservableCollection<string> TypeOptions { get; set; } = new ObservableCollection<string>
+        {
+            "Byte",
+            "Int32",
+            "Float",
+            "String"
+        };
         public MainPage()
         {                        
             InitializeComponent();

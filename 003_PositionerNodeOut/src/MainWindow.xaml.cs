@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -18,6 +21,34 @@ namespace Positioner_Node_Out
         string UserCtrlNameWithNameSpace;
 
         string TMcert;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Loads the node named on the command line (its DLL beside this program, then its control's
+        /// full class name) and hands it the node API before it is shown.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            string[] args = Environment.GetCommandLineArgs();
+            DllNameWithExt = args[1];
+            UserCtrlNameWithNameSpace = args[2];
+
+            TMcert = "";
+            TMcraft.Internal.Call("Positioner_Node_Out", ref TMcert);
+            hiddenEditor = new Internal();
+            tMNodeEditor = new TMcraftNodeAPI();
+
+            Assembly assembly = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, DllNameWithExt));
+            UIElement control = (UIElement)Activator.CreateInstance(assembly.GetType(UserCtrlNameWithNameSpace, true));
+            instance = (ITMcraftNodeEntry)control;
+            instance.InitializeNode(tMNodeEditor);
+            ITMCustomEntryMain.Children.Clear();
+            ITMCustomEntryMain.Children.Add(control);
+        }
         /// <summary>
         /// On close, the generated script goes back to the host; nothing is sent unless both the
         /// node editor and the entry instance exist.
@@ -32,8 +63,7 @@ namespace Positioner_Node_Out
                 {
                     // Must run before GetScript below.
                     instance.InscribeScript(scriptWriteProvider);
-                    string tmcert = "";
-                    hiddenEditor.InternalUse(ref tmcert, null, scriptWriteProvider.GetScript());
+                    hiddenEditor.InternalUse(ref TMcert, null, scriptWriteProvider.GetScript());
                 }
             }
         }

@@ -4,7 +4,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Serialization;
-using static WeldNode.Module.GlobalManagement;
 
 namespace WeldNode
 {

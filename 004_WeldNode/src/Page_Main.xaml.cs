@@ -1,15 +1,9 @@
-using CNCLib;
-using MPi;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Serialization;
 using TMcraft;
-using WeldNode.Module;
-using static CNCLib.ABB.Commands.Internal;
 using DrawingPoint = System.Windows.Point;
-using static WeldNode.Module.DataClass;
-using static WeldNode.Module.GlobalManagement;
 using Microsoft.Win32;
 
 namespace WeldNode

@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Media3D;
-using static WeldNode.Module.DataClass;
 using System.Xml.Serialization;
 using System.Timers;
 using System.Runtime.CompilerServices;
-using static WeldNode.App;
 
 namespace WeldNode
 {

@@ -100,7 +100,7 @@ namespace WeldNode
                 {
                     // The list index is used directly as the DO channel on module 0, so entry i
                     // always drives DO i.
-                    for (int i = 0; i < Main.IO_WireForward.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         // IO_Value is a nullable bool with three states. True sets the channel,
                         // null clears it, and false leaves it as it was, so false means "don't
@@ -115,11 +115,11 @@ namespace WeldNode
                         }
                     }
 
-                    // Variables[20] holds an expression text that uses var_Weld_VoltageTarget1 as
+                    // Variables[0] holds an expression text that uses var_Weld_VoltageTarget1 as
                     // a placeholder. The placeholder is replaced by the current target before
                     // evaluation. Example: "var_Weld_VoltageTarget1*2" with a target of 12.5
                     // becomes "12.5*2", which evaluates to 25.
-                    string s_VoltageOutput = Main.Variables[20].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string s_VoltageOutput = Main.Variables[0].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
                     // DataTable.Compute evaluates the text as a DataColumn expression. A malformed
                     // expression throws, and the catch below reports it in a message box.
                     String x = new System.Data.DataTable().Compute(s_VoltageOutput, null).ToString();     // 計算運算式
@@ -128,9 +128,9 @@ namespace WeldNode
                     // through the expression evaluator.
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(x); // 轉換為浮點數
 
-                    // Same substitution for current, using Variables[21]. Example:
+                    // Same substitution for current, using Variables[1]. Example:
                     // "var_Weld_CurrentTarget1+10" with a target of 150 gives 160.
-                    string s_CurrentOutput = Main.Variables[21].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string s_CurrentOutput = Main.Variables[1].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
                     String y = new System.Data.DataTable().Compute(s_CurrentOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(y); // 轉換為浮點數
 
@@ -263,7 +263,7 @@ namespace WeldNode
             {
                 try
                 {
-                    for (int i = 0; i < Main.IO_WireBackward.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         // True sets the channel, null clears it, and false leaves the channel
                         // unchanged.
@@ -398,7 +398,7 @@ namespace WeldNode
             {
                 try
                 {
-                    for (int i = 0; i < Main.IO_Gas.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         // Null clears the output, true sets it, and false leaves it unchanged.
                         if (Main.IO_Gas[i].IO_Value == true)
@@ -532,7 +532,7 @@ namespace WeldNode
                 {
                     // The trigger outputs are written before the gas outputs. If both lists touch
                     // the same DO, the gas list decides its final state.
-                    for (int i = 0; i < Main.IO_ArcTrigger_On.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         if (Main.IO_ArcTrigger_On[i].IO_Value == true)
                         {
@@ -564,7 +564,7 @@ namespace WeldNode
                     TMNodeEditor.VariableProvider.ChangeProjectVariableValue(Target_List);
 
                     // IO氣體開啟
-                    for (int i = 0; i < Main.IO_GasArcOn.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         // True sets the channel, null clears it, and false leaves it alone.
                         if (Main.IO_GasArcOn[i].IO_Value == true)

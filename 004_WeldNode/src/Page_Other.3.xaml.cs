@@ -225,7 +225,7 @@ namespace WeldNode
                 {
                     // List position i is the virtual digital output channel. True sets the channel
                     // on, null sets it off, and false leaves it as it was.
-                    for (int i = 0; i < Main.IO_WireForward_D.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         if (Main.IO_WireForward_D[i].IO_Value == true) { TMNodeEditor.IOProvider.WriteDigitOutput(IO_TYPE.VIRTUAL, 0, i, true); }
                         else if (Main.IO_WireForward_D[i].IO_Value == null) { TMNodeEditor.IOProvider.WriteDigitOutput(IO_TYPE.VIRTUAL, 0, i, false); }
@@ -374,7 +374,7 @@ namespace WeldNode
                 {
                     // Position i is the virtual output channel. True sets it on, null sets it off,
                     // and false leaves it unchanged.
-                    for (int i = 0; i < Main.IO_WireBackward_D.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         if (Main.IO_WireBackward_D[i].IO_Value == true) { TMNodeEditor.IOProvider.WriteDigitOutput(IO_TYPE.VIRTUAL, 0, i, true); }
                         else if (Main.IO_WireBackward_D[i].IO_Value == null) { TMNodeEditor.IOProvider.WriteDigitOutput(IO_TYPE.VIRTUAL, 0, i, false); }
@@ -508,7 +508,7 @@ namespace WeldNode
                 {
                     // Position i is the virtual output channel. True sets it on, null sets it off,
                     // and false leaves it unchanged.
-                    for (int i = 0; i < Main.IO_Gas_D.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         if (Main.IO_Gas_D[i].IO_Value == true) { TMNodeEditor.IOProvider.WriteDigitOutput(IO_TYPE.VIRTUAL, 0, i, true); }
                         else if (Main.IO_Gas_D[i].IO_Value == null) { TMNodeEditor.IOProvider.WriteDigitOutput(IO_TYPE.VIRTUAL, 0, i, false); }

@@ -22,7 +22,7 @@ namespace WeldNode
                 // left alone. The Modbus part below still runs.
                 if (TMNodeEditor != null)
                 {
-                    for (int i = 0; i < Main.IO_ArcTrigger_Off.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         // Each IO_Value has three states. True drives output i high and null
                         // drives it low. False writes nothing, so that output keeps its present
@@ -67,7 +67,7 @@ namespace WeldNode
 
                     // This loop uses the same three-state rule as the arc trigger loop, with
                     // position i as the DO channel.
-                    for (int i = 0; i < Main.IO_GasArcOff.Count; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         if (Main.IO_GasArcOff[i].IO_Value == true)
                         {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TMcraft;
-using TMcraft.Manipulation;
 
 namespace WeldNode
 {

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using WeavePath;
+using Xunit;
+
+namespace WeavePath.Tests
+{
+    public class WeavePathAPITests
+    {
+        // Quarter circle of radius 100 about the origin in the XY plane, torch pointing down (a = −z);
+        // the turn about z runs from 0 at prev to 90 at target.
+        private static readonly double[] Prev = { 100, 0, 0, 180, 0, 0 };
+        private static readonly double[] Target = { 0, 100, 0, 180, 0, 90 };
+        private static readonly double[] Next = { -100, 0, 0, 180, 0, 90 };
+
+        // Straight seam along +x, 20 mm long, torch pointing down: left is +y.
+        private static readonly List<double[]> Seam = new List<double[]>
+        {
+            new double[] { 0, 0, 0, 180, 0, 0 },
+            new double[] { 10, 0, 0, 180, 0, 0 },
+            new double[] { 20, 0, 0, 180, 0, 0 }
+        };
+
+        private static void AssertPose(double[] expected, double[] actual, double tolerance = 1e-6)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(expected[i], actual[i], tolerance);
+            }
+            for (int i = 3; i < 6; i++)
+            {
+                Assert.Equal(0, Math.IEEERemainder(expected[i] - actual[i], 360), tolerance);
+            }
+        }
+
+        // --- Arc (WeldArcScript, width 0) ---
+
+        [Fact]
+        public void Arc_ZeroOffsets_ReturnsPrevTargetAndMidArcPoint()
+        {
+            WeavePathAPI wp = new WeavePathAPI();
+            double[] current_point, interpolated_point, target_point;
+
+            (current_point, interpolated_point, target_point) = wp.Offset_Point_Arc_new(Prev, Target, Next, new double[5]);
+
+            AssertPose(Prev, current_point);
+            AssertPose(Target, target_point);
+            // On the circle, halfway between prev (0°) and target (90°), turned halfway.
+            double h = 100 * Math.Sqrt(0.5);
+            AssertPose(new double[] { h, h, 0, 180, 0, 45 }, interpolated_point);
+        }
+
+        [Fact]
+        public void Arc_XAndZOffsets_MoveLeftAndUpByThatMuch()
+        {
+            (double[] current, double[] interpolated, double[] target) = new WeavePathAPI().Offset_Point_Arc_new(Prev, Target, Next, new double[] { 5, 3, 0, 0, 0 });
+
+            // Travelling counter-clockwise with the torch down, left points to the centre and up is +z.
+            AssertPose(new double[] { 95, 0, 3, 180, 0, 0 }, current);
+            AssertPose(new double[] { 0, 95, 3, 180, 0, 90 }, target);
+            double h = 95 * Math.Sqrt(0.5);
+            AssertPose(new double[] { h, h, 3, 180, 0, 45 }, interpolated);
+        }
+
+        // --- Zigzag on the arc (WeldArcScript, width > 0) ---
+
+        [Fact]
+        public void CircleZigzag_AlternatesInsideOutsideHalfStepApartAlongArc()
+        {
+            List<double[]> vertices = new List<double[]>();
+            vertices.AddRange(new WeavePathAPI().MultiLayer_Zigzag_Circle_new(Prev, Target, Next, 2f, 4f, new double[5]));
+
+            // Arc length 50π ≈ 157.08 in half steps of at most 2: 79 intervals, 80 vertices.
+            Assert.Equal(80, vertices.Count);
+            for (int i = 0; i < vertices.Count; i++)
+            {
+                double[] v = vertices[i];
+                // Even = left = inside (radius 99), odd = right = outside (101), evenly spread from 0° to 90°.
+                Assert.Equal(i % 2 == 0 ? 99 : 101, Math.Sqrt(v[0] * v[0] + v[1] * v[1]), 1e-6);
+                Assert.Equal(i * 90.0 / 79, Math.Atan2(v[1], v[0]) * 180 / Math.PI, 1e-6);
+                Assert.Equal(0, v[2], 1e-6);
+            }
+        }
+
+        // --- Spline (WeldSplineScript) ---
+
+        [Fact]
+        public void SplineZigzag_AlternatesLeftRightHalfStepAlongAndWidthAcross()
+        {
+            List<double[]> vertices = new List<double[]>();
+            vertices.AddRange(new WeavePathAPI().MultiLayer_Zigzag_Spline(Seam, 2f, 4f, new double[5]));
+
+            Assert.Equal(11, vertices.Count);
+            for (int i = 0; i < vertices.Count; i++)
+            {
+                AssertPose(new double[] { 2 * i, i % 2 == 0 ? 1 : -1, 0, 180, 0, 0 }, vertices[i], 1e-4);
+            }
+        }
+
+        [Fact]
+        public void Spline_ZeroWidth_SamplesPlainPathEveryStep()
+        {
+            List<double[]> vertices = new WeavePathAPI().MultiLayer_Zigzag_Spline(Seam, 0f, 4f, new double[5]);
+
+            Assert.Equal(6, vertices.Count);
+            for (int i = 0; i < vertices.Count; i++)
+            {
+                AssertPose(new double[] { 4 * i, 0, 0, 180, 0, 0 }, vertices[i], 1e-4);
+            }
+        }
+    }
+}
