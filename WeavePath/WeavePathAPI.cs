@@ -26,7 +26,7 @@ namespace WeavePath
         {
             double length;
             Func<double, (double[] p, double[] t, double[] q)> arc = Arc(prev, target, next, out length);
-            return (Pose(arc(0), ml5, 0), Pose(arc(length / 3), ml5, 0), Pose(arc(length), ml5, 0));
+            return (Pose(arc(0), ml5, 0), Pose(arc(length / 2), ml5, 0), Pose(arc(length), ml5, 0));
         }
 
         /// <summary>
@@ -87,7 +87,8 @@ namespace WeavePath
         }
 
         // Turns a curve with parameter f in [0, 1] into one walked by arc length s in [0, length]:
-        // position, unit tangent and rotation at s.
+        // position, unit tangent and rotation at s. The tangent is a central difference, so the
+        // position must also be defined just outside [0, 1].
         private static Func<double, (double[] p, double[] t, double[] q)> ByLength(Func<double, double[]> position, Func<double, double[]> rotation, int n, out double length)
         {
             double[] s = new double[n + 1];

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WeavePath;
 using Xunit;
 
 namespace WeavePath.Tests
@@ -33,6 +32,12 @@ namespace WeavePath.Tests
             }
         }
 
+        // Point on the radius 100 circle about the origin at the given angle, torch down.
+        private static double[] Polar(double deg)
+        {
+            return new double[] { 100 * Math.Cos(deg * Math.PI / 180), 100 * Math.Sin(deg * Math.PI / 180), 0, 180, 0, 0 };
+        }
+
         // --- Arc (WeldArcScript, width 0) ---
 
         [Fact]
@@ -60,6 +65,17 @@ namespace WeavePath.Tests
             AssertPose(new double[] { 0, 95, 3, 180, 0, 90 }, target);
             double h = 95 * Math.Sqrt(0.5);
             AssertPose(new double[] { h, h, 3, 180, 0, 45 }, interpolated);
+        }
+
+        [Fact]
+        public void Arc_MoreThanHalfCircle_InterpolatesOnTheSweepThatAvoidsNext()
+        {
+            double[] prev = Polar(0), target = Polar(200), next = Polar(300);
+
+            (double[] _, double[] interpolated, double[] target_point) = new WeavePathAPI().Offset_Point_Arc_new(prev, target, next, new double[5]);
+
+            AssertPose(target, target_point);
+            AssertPose(Polar(100), interpolated);
         }
 
         // --- Zigzag on the arc (WeldArcScript, width > 0) ---
