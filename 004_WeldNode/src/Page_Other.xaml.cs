@@ -28,6 +28,7 @@ namespace WeldNode
         public Page_Other(UserControl1 main)
         {
             this.InitializeComponent();
+            ConnectLayout();
             this.Main = main;
             // Takes the unit mode as it is when the page is built and shares it through the static
             // pre_unit_mode.

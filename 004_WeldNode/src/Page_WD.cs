@@ -40,7 +40,7 @@ namespace WeldNode
             // An empty pattern matches any string, so a box not named below accepts any input.
             Regex reg = new Regex("");
 
-            if (textbox.Name == "tb_WD_ETime" || textbox.Name == "tb_WD_STime" || textbox.Name == "tb_WDEPFTime" || textbox.Name == "tb_WDSPFTime")
+            if (textbox.Name == "tb_WD_ETime" || textbox.Name == "tb_WD_STime" || textbox.Name == "tb_WD_EPFTime" || textbox.Name == "tb_WD_SPFTime")
             {
                 // Matches partial entries while the operator is still typing, such as "", "3." or
                 // "10.". Complete values run from 0 to 10 with at most one decimal.
