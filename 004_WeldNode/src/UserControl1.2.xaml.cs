@@ -17,6 +17,151 @@ namespace WeldNode
     {
         #region GeneratedProgram
         /// <summary>
+        /// Writes the node's script, one line at a time: laser tracking when that mode is checked
+        /// on the settings page, path mode otherwise.
+        /// </summary>
+        public void InscribeScript(ScriptWriteProvider scriptWriteProvider)
+        {
+            List<string> lines = page_Other.radbtnTrackingMode.IsChecked == true ? ScriptCommand_LT() : ScriptCommand_Path();
+            foreach (string line in lines)
+            {
+                scriptWriteProvider.AppendLine(line);
+            }
+        }
+
+        /// <summary>
+        /// Path-mode script: the preset declarations, then one pass for each switched-on row of the
+        /// multilayer program selected on Page_ML (one pass with zero offsets when none is on).
+        /// Each pass is: MoveMLTransScript, pre-flow, arc start, the seam from the first weld point
+        /// (Function 5) to the last point (WeldArcScript for each point after the first when the
+        /// seam has two or three points, else one WeldSplineScript pass), WaitQueueTag, arc end,
+        /// post-flow. Gas and arc use the weld device of the first weld point. Without a first
+        /// weld point MoveMLTransScript writes nothing, and there is no pass.
+        /// </summary>
+        public List<string> ScriptCommand_Path()
+        {
+            List<string> strList = ModbusPresetScript();
+            WeldPoints first = weldpointCollection.Where(x => x.Function == 5).FirstOrDefault();
+            if (first != null)
+            {
+                int sindex = weldpointCollection.IndexOf(first);
+                int eindex = weldpointCollection.Count - 1;
+                List<double[]> layers = MLProgram[regMLList - 1].Program.Where(x => x.ML_OnOff).Select(x => new double[] { x.ML_X, x.ML_Z, x.ML_Ry, x.ML_Rz, x.ML_PRy }).ToList();
+                if (layers.Count == 0)
+                {
+                    layers.Add(new double[5]);
+                }
+                foreach (double[] MLArray in layers)
+                {
+                    strList.AddRange(MoveMLTransScript(sindex));
+                    strList.AddRange(WeldPreFlow(first.WD));
+                    strList.AddRange(WeldStartIO(first.WD));
+                    if (eindex - sindex > 2)
+                    {
+                        strList.AddRange(WeldSplineScript(sindex, eindex, MLArray));
+                    }
+                    else
+                    {
+                        for (int i = sindex + 1; i <= eindex; i++)
+                        {
+                            strList.AddRange(WeldArcScript(i, MLArray));
+                        }
+                    }
+                    // As in laser-tracking mode, the arc ends only after the weld motion is done.
+                    strList.Add("WaitQueueTag()");
+                    strList.AddRange(WeldEndIO(first.WD));
+                    strList.AddRange(WeldPostFlow(first.WD));
+                }
+            }
+            return strList;
+        }
+
+        /// <summary>
+        /// The preset declarations that the modbus_write lines name, for both script modes.
+        /// </summary>
+        private List<string> ModbusPresetScript()
+        {
+            List<string> strList = new List<string>();
+            // Presets are emitted only when a fieldbus device name is selected. The value
+            // "N/A" is treated the same as no selection.
+            if (!String.IsNullOrEmpty(Variables_Modbus[0].Var_Data) && Variables_Modbus[0].Var_Data != "N/A")
+            {
+                string modbus_data = "";
+                // This searches entries 1..5 for the one whose name matches the selection. If
+                // none matches, modbus_data stays empty. It is not used in the emitted lines
+                // below.
+                for (int i = 1; i < 6; ++i)
+                {
+                    if (Variables_Modbus[i].Var_Name == Variables_Modbus[0].Var_Data)
+                    {
+                        modbus_data = Variables_Modbus[i].Var_Data;
+                        break;
+                    }
+                }
+                
+                // ModbusSetting must have at least 20 entries, or the index throws and aborts
+                // the whole script build.
+                string[] modbus_address = new string[20];
+                for (int j = 0; j < 20; j++)
+                {
+                    modbus_address[j] = ModbusSetting[j].Modbus_Address.ToString();
+                }
+                string[] modbus_type = new string[20];
+                string[] modbus_accesstype = new string[20];
+                // The type code maps to a data type and an access-type pair. Codes 0/2 become
+                // int16 with RO/RI, and 1/3 become bool with DO/DI. Any other code leaves both
+                // entries null, which would be emitted as an empty quoted string.
+                for (int k = 0; k < 20; k++)
+                {
+                    if (ModbusSetting[k].Modbus_Type == 0)
+                    {
+                        modbus_type[k] = "int16";
+                        modbus_accesstype[k] = "RO";
+                    }
+                    else if (ModbusSetting[k].Modbus_Type == 1)
+                    {
+                        modbus_type[k] = "bool";
+                        modbus_accesstype[k] = "DO";
+                    }
+                    else if (ModbusSetting[k].Modbus_Type == 2)
+                    {
+                        modbus_type[k] = "int16";
+                        modbus_accesstype[k] = "RI";
+                    }
+                    else if (ModbusSetting[k].Modbus_Type == 3)
+                    {
+                        modbus_type[k] = "bool";
+                        modbus_accesstype[k] = "DI";
+                    }
+                }
+
+                // Twenty fixed presets are emitted, numbered 1..20, each with a count of 1 at
+                // the configured address. The last one ends with an extra blank line.
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine1\", 1, \"" + modbus_accesstype[0] + "\", " + modbus_address[0] + ", \"" + modbus_type[0] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine2\", 1, \"" + modbus_accesstype[1] + "\", " + modbus_address[1] + ", \"" + modbus_type[1] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine3\", 1, \"" + modbus_accesstype[2] + "\", " + modbus_address[2] + ", \"" + modbus_type[2] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine4\", 1, \"" + modbus_accesstype[3] + "\", " + modbus_address[3] + ", \"" + modbus_type[3] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine5\", 1, \"" + modbus_accesstype[4] + "\", " + modbus_address[4] + ", \"" + modbus_type[4] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine6\", 1, \"" + modbus_accesstype[5] + "\", " + modbus_address[5] + ", \"" + modbus_type[5] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine7\", 1, \"" + modbus_accesstype[6] + "\", " + modbus_address[6] + ", \"" + modbus_type[6] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine8\", 1, \"" + modbus_accesstype[7] + "\", " + modbus_address[7] + ", \"" + modbus_type[7] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine9\", 1, \"" + modbus_accesstype[8] + "\", " + modbus_address[8] + ", \"" + modbus_type[8] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine10\", 1, \"" + modbus_accesstype[9] + "\", " + modbus_address[9] + ", \"" + modbus_type[9] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine11\", 1, \"" + modbus_accesstype[10] + "\", " + modbus_address[10] + ", \"" + modbus_type[10] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine12\", 1, \"" + modbus_accesstype[11] + "\", " + modbus_address[11] + ", \"" + modbus_type[11] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine13\", 1, \"" + modbus_accesstype[12] + "\", " + modbus_address[12] + ", \"" + modbus_type[12] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine14\", 1, \"" + modbus_accesstype[13] + "\", " + modbus_address[13] + ", \"" + modbus_type[13] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine15\", 1, \"" + modbus_accesstype[14] + "\", " + modbus_address[14] + ", \"" + modbus_type[14] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine16\", 1, \"" + modbus_accesstype[15] + "\", " + modbus_address[15] + ", \"" + modbus_type[15] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine17\", 1, \"" + modbus_accesstype[16] + "\", " + modbus_address[16] + ", \"" + modbus_type[16] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine18\", 1, \"" + modbus_accesstype[17] + "\", " + modbus_address[17] + ", \"" + modbus_type[17] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine19\", 1, \"" + modbus_accesstype[18] + "\", " + modbus_address[18] + ", \"" + modbus_type[18] + "\")");
+                strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine20\", 1, \"" + modbus_accesstype[19] + "\", " + modbus_address[19] + ", \"" + modbus_type[19] + "\")\r\n");
+            }
+            return strList;
+        }
+
+        /// <summary>
         /// Add script command here
         /// </summary>
         public List<string> ScriptCommand_LT()
@@ -175,82 +320,7 @@ namespace WeldNode
                 // declares is visible to the generated code.
                 strList.Add(this.page_Other.tb_EditLTScript.Text);
 
-                // Presets are emitted only when a fieldbus device name is selected. The value
-                // "N/A" is treated the same as no selection.
-                if (!String.IsNullOrEmpty(Variables_Modbus[0].Var_Data) && Variables_Modbus[0].Var_Data != "N/A")
-                {
-                    string modbus_data = "";
-                    // This searches entries 1..5 for the one whose name matches the selection. If
-                    // none matches, modbus_data stays empty. It is not used in the emitted lines
-                    // below.
-                    for (int i = 1; i < 6; ++i)
-                    {
-                        if (Variables_Modbus[i].Var_Name == Variables_Modbus[0].Var_Data)
-                        {
-                            modbus_data = Variables_Modbus[i].Var_Data;
-                            break;
-                        }
-                    }
-                    
-                    // ModbusSetting must have at least 20 entries, or the index throws and aborts
-                    // the whole script build.
-                    string[] modbus_address = new string[20];
-                    for (int j = 0; j < 20; j++)
-                    {
-                        modbus_address[j] = ModbusSetting[j].Modbus_Address.ToString();
-                    }
-                    string[] modbus_type = new string[20];
-                    string[] modbus_accesstype = new string[20];
-                    // The type code maps to a data type and an access-type pair. Codes 0/2 become
-                    // int16 with RO/RI, and 1/3 become bool with DO/DI. Any other code leaves both
-                    // entries null, which would be emitted as an empty quoted string.
-                    for (int k = 0; k < 20; k++)
-                    {
-                        if (ModbusSetting[k].Modbus_Type == 0)
-                        {
-                            modbus_type[k] = "int16";
-                            modbus_accesstype[k] = "RO";
-                        }
-                        else if (ModbusSetting[k].Modbus_Type == 1)
-                        {
-                            modbus_type[k] = "bool";
-                            modbus_accesstype[k] = "DO";
-                        }
-                        else if (ModbusSetting[k].Modbus_Type == 2)
-                        {
-                            modbus_type[k] = "int16";
-                            modbus_accesstype[k] = "RI";
-                        }
-                        else if (ModbusSetting[k].Modbus_Type == 3)
-                        {
-                            modbus_type[k] = "bool";
-                            modbus_accesstype[k] = "DI";
-                        }
-                    }
-
-                    // Twenty fixed presets are emitted, numbered 1..20, each with a count of 1 at
-                    // the configured address. The last one ends with an extra blank line.
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine1\", 1, \"" + modbus_accesstype[0] + "\", " + modbus_address[0] + ", \"" + modbus_type[0] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine2\", 1, \"" + modbus_accesstype[1] + "\", " + modbus_address[1] + ", \"" + modbus_type[1] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine3\", 1, \"" + modbus_accesstype[2] + "\", " + modbus_address[2] + ", \"" + modbus_type[2] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine4\", 1, \"" + modbus_accesstype[3] + "\", " + modbus_address[3] + ", \"" + modbus_type[3] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine5\", 1, \"" + modbus_accesstype[4] + "\", " + modbus_address[4] + ", \"" + modbus_type[4] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine6\", 1, \"" + modbus_accesstype[5] + "\", " + modbus_address[5] + ", \"" + modbus_type[5] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine7\", 1, \"" + modbus_accesstype[6] + "\", " + modbus_address[6] + ", \"" + modbus_type[6] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine8\", 1, \"" + modbus_accesstype[7] + "\", " + modbus_address[7] + ", \"" + modbus_type[7] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine9\", 1, \"" + modbus_accesstype[8] + "\", " + modbus_address[8] + ", \"" + modbus_type[8] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine10\", 1, \"" + modbus_accesstype[9] + "\", " + modbus_address[9] + ", \"" + modbus_type[9] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine11\", 1, \"" + modbus_accesstype[10] + "\", " + modbus_address[10] + ", \"" + modbus_type[10] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine12\", 1, \"" + modbus_accesstype[11] + "\", " + modbus_address[11] + ", \"" + modbus_type[11] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine13\", 1, \"" + modbus_accesstype[12] + "\", " + modbus_address[12] + ", \"" + modbus_type[12] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine14\", 1, \"" + modbus_accesstype[13] + "\", " + modbus_address[13] + ", \"" + modbus_type[13] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine15\", 1, \"" + modbus_accesstype[14] + "\", " + modbus_address[14] + ", \"" + modbus_type[14] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine16\", 1, \"" + modbus_accesstype[15] + "\", " + modbus_address[15] + ", \"" + modbus_type[15] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine17\", 1, \"" + modbus_accesstype[16] + "\", " + modbus_address[16] + ", \"" + modbus_type[16] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine18\", 1, \"" + modbus_accesstype[17] + "\", " + modbus_address[17] + ", \"" + modbus_type[17] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine19\", 1, \"" + modbus_accesstype[18] + "\", " + modbus_address[18] + ", \"" + modbus_type[18] + "\")");
-                    strList.Add("" + Variables_Modbus[0].Var_Data + ".Preset(\"preset_UserDefine20\", 1, \"" + modbus_accesstype[19] + "\", " + modbus_address[19] + ", \"" + modbus_type[19] + "\")\r\n");
-                }
+                strList.AddRange(ModbusPresetScript());
 
                 // From here on the lines form one script block per weld iteration. The brace
                 // emitted here is closed by the final line of this method, so every emitted brace

@@ -25,7 +25,63 @@ namespace WeldNode
     {
         #region properties
 
+        /// <summary>
+        /// Arc off: the IO_ArcTrigger_Off outputs, then the Variables_ArcTrigger presets 10 to 14.
+        /// </summary>
         public List<string> WeldArcOffScript()
+        {
+            return WeldIOScript(IO_ArcTrigger_Off, Variables_ArcTrigger, 10);
+        }
+
+        /// <summary>
+        /// Gas on (IO_GasArcOn, Variables_ArcGas 0 to 4), then the pre-flow time of weld device
+        /// wdindex, waited for once the queued motion is done.
+        /// </summary>
+        public List<string> WeldPreFlow(int wdindex)
+        {
+            List<string> list = WeldIOScript(IO_GasArcOn, Variables_ArcGas, 0);
+            list.Add("QueueTag(1,1)");
+            list.Add("WaitFor(" + 1000 * WeldDevice[wdindex].WD_SPFTime + ")");
+            return list;
+        }
+
+        /// <summary>
+        /// Arc on: IO_ArcTrigger_On, Variables_ArcTrigger 0 to 4. The weld device is not used.
+        /// </summary>
+        public List<string> WeldStartIO(int wdindex)
+        {
+            return WeldIOScript(IO_ArcTrigger_On, Variables_ArcTrigger, 0);
+        }
+
+        /// <summary>
+        /// Arc end (IO_ArcTrigger_End, Variables_ArcTrigger 5 to 9), the end time of weld device
+        /// wdindex, then arc off. The caller waits for the weld motion first (WaitQueueTag).
+        /// </summary>
+        public List<string> WeldEndIO(int wdindex)
+        {
+            List<string> list = WeldIOScript(IO_ArcTrigger_End, Variables_ArcTrigger, 5);
+            list.Add("WaitFor(" + 1000 * WeldDevice[wdindex].WD_ETime + ")");
+            list.AddRange(WeldArcOffScript());
+            return list;
+        }
+
+        /// <summary>
+        /// The post-flow time of weld device wdindex, then gas off (IO_GasArcOff, Variables_ArcGas
+        /// 5 to 9).
+        /// </summary>
+        public List<string> WeldPostFlow(int wdindex)
+        {
+            List<string> list = new List<string>();
+            list.Add("WaitFor(" + 1000 * WeldDevice[wdindex].WD_EPFTime + ")");
+            list.AddRange(WeldIOScript(IO_GasArcOff, Variables_ArcGas, 5));
+            return list;
+        }
+
+        /// <summary>
+        /// Script lines for one signal: the 17 IO outputs of io, then the presets of the five
+        /// Variables slots vars[first] to vars[first + 4].
+        /// </summary>
+        private List<string> WeldIOScript(IList<IO> io, IList<Var> vars, int first)
         {
             List<string> list = new List<string>();
 
@@ -33,11 +89,11 @@ namespace WeldNode
             // adds no line, so that output is left as it is.
             for (int i = 0; i < 16; i++)
             {
-                if (this.IO_ArcTrigger_Off[i].IO_Value == true)
+                if (io[i].IO_Value == true)
                 {
                     list.Add(@"IO[""ControlBox""].DO[" + i + @"] = 1");
                 }
-                else if (this.IO_ArcTrigger_Off[i].IO_Value == null)
+                else if (io[i].IO_Value == null)
                 {
                     list.Add(@"IO[""ControlBox""].DO[" + i + @"] = 0");
                 }
@@ -45,11 +101,11 @@ namespace WeldNode
 
             // Slot 16 is not a control box output. It maps to Modbus coil 7206 on localhost, with
             // the same true/null/false rule.
-            if (this.IO_ArcTrigger_Off[16].IO_Value == true)
+            if (io[16].IO_Value == true)
             {
                 list.Add(@"modbus_write(""localhost"",1,""DO"", 7206, 1)");
             }
-            else if (this.IO_ArcTrigger_Off[16].IO_Value == null)
+            else if (io[16].IO_Value == null)
             {
                 list.Add(@"modbus_write(""localhost"",1,""DO"", 7206, 0)");
             }
@@ -57,35 +113,18 @@ namespace WeldNode
             // Presets are sent only when a Modbus target has been entered and is not "N/A".
             if (!String.IsNullOrEmpty(this.Variables_Modbus[0].Var_Data) && this.Variables_Modbus[0].Var_Data != "N/A")
             {
-                // A name of "-1" marks an unused slot. Otherwise the name is a number that indexes
-                // ModbusSetting, and the preset written is that index plus 1.
-                if (this.Variables_ArcTrigger[10].Var_Name != "-1")//variable
+                for (int s = first; s < first + 5; s++)
                 {
-                    var ind = Convert.ToInt16(Variables_ArcTrigger[10].Var_Name);
-                    // The value is scaled as value·ScaleMul + ScaleAdd, then rounded and cast to
-                    // UInt16. Example: 12.5 with Mul 10 and Add 0 writes 125. Var_Data must parse
-                    // as a number, or Convert throws.
-                    list.Add(@"modbus_write(""" + this.Variables_Modbus[0].Var_Data + @""",""preset_UserDefine" + (ind + 1) + @""", " + (UInt16)Math.Round(Convert.ToDouble(Variables_ArcTrigger[10].Var_Data) * this.ModbusSetting[ind].Modbus_ScaleMul + this.ModbusSetting[ind].Modbus_ScaleAdd) + ")");
-                }
-                if (this.Variables_ArcTrigger[11].Var_Name != "-1")//variable
-                {
-                    var ind = Convert.ToInt16(Variables_ArcTrigger[11].Var_Name);
-                    list.Add(@"modbus_write(""" + this.Variables_Modbus[0].Var_Data + @""",""preset_UserDefine" + (ind + 1) + @""", " + (UInt16)Math.Round(Convert.ToDouble(Variables_ArcTrigger[11].Var_Data) * this.ModbusSetting[ind].Modbus_ScaleMul + this.ModbusSetting[ind].Modbus_ScaleAdd) + ")");
-                }
-                if (this.Variables_ArcTrigger[12].Var_Name != "-1")//variable
-                {
-                    var ind = Convert.ToInt16(Variables_ArcTrigger[12].Var_Name);
-                    list.Add(@"modbus_write(""" + this.Variables_Modbus[0].Var_Data + @""",""preset_UserDefine" + (ind + 1) + @""", " + (UInt16)Math.Round(Convert.ToDouble(Variables_ArcTrigger[12].Var_Data) * this.ModbusSetting[ind].Modbus_ScaleMul + this.ModbusSetting[ind].Modbus_ScaleAdd) + ")");
-                }
-                if (this.Variables_ArcTrigger[13].Var_Name != "-1")//variable
-                {
-                    var ind = Convert.ToInt16(Variables_ArcTrigger[13].Var_Name);
-                    list.Add(@"modbus_write(""" + this.Variables_Modbus[0].Var_Data + @""",""preset_UserDefine" + (ind + 1) + @""", " + (UInt16)Math.Round(Convert.ToDouble(Variables_ArcTrigger[13].Var_Data) * this.ModbusSetting[ind].Modbus_ScaleMul + this.ModbusSetting[ind].Modbus_ScaleAdd) + ")");
-                }
-                if (this.Variables_ArcTrigger[14].Var_Name != "-1")//variable
-                {
-                    var ind = Convert.ToInt16(Variables_ArcTrigger[14].Var_Name);
-                    list.Add(@"modbus_write(""" + this.Variables_Modbus[0].Var_Data + @""",""preset_UserDefine" + (ind + 1) + @""", " + (UInt16)Math.Round(Convert.ToDouble(Variables_ArcTrigger[14].Var_Data) * this.ModbusSetting[ind].Modbus_ScaleMul + this.ModbusSetting[ind].Modbus_ScaleAdd) + ")");
+                    // A name of "-1" marks an unused slot. Otherwise the name is a number that
+                    // indexes ModbusSetting, and the preset written is that index plus 1.
+                    if (vars[s].Var_Name != "-1")//variable
+                    {
+                        var ind = Convert.ToInt16(vars[s].Var_Name);
+                        // The value is scaled as value·ScaleMul + ScaleAdd, then rounded and cast
+                        // to UInt16. Example: 12.5 with Mul 10 and Add 0 writes 125. Var_Data must
+                        // parse as a number, or Convert throws.
+                        list.Add(@"modbus_write(""" + this.Variables_Modbus[0].Var_Data + @""",""preset_UserDefine" + (ind + 1) + @""", " + (UInt16)Math.Round(Convert.ToDouble(vars[s].Var_Data) * this.ModbusSetting[ind].Modbus_ScaleMul + this.ModbusSetting[ind].Modbus_ScaleAdd) + ")");
+                    }
                 }
             }
 
@@ -147,18 +186,18 @@ namespace WeldNode
                     }
                     else if (unit_mode == 2)
                     {
-                        // Mode 2 scales speed, weave sizes and layer offsets by 25.4 (inch to
-                        // millimetre): speed 10 becomes 254 and width 0.1 becomes 2.5. Sizes are
-                        // rounded to 0.1, speed to a whole number.
+                        // Mode 2 scales speed, weave sizes and layer offsets X and Z by 25.4 (inch
+                        // to millimetre): speed 10 becomes 254 and width 0.1 becomes 2.5. Sizes are
+                        // rounded to 0.1, speed to a whole number. The layer angles stay degrees.
                         WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed * 25.4, 0);
                         WP_Width = (float)Math.Round(WeaveProgram[wpindex].WP_Width * 25.4, 1);
                         WP_Step = (float)Math.Round(WeaveProgram[wpindex].WP_Step * 25.4, 1);
 
                         MLArray1[0] = MLArray[0] * 25.4;
                         MLArray1[1] = MLArray[1] * 25.4;
-                        MLArray1[2] = MLArray[2] * 25.4;
-                        MLArray1[3] = MLArray[3] * 25.4;
-                        MLArray1[4] = MLArray[4] * 25.4;
+                        MLArray1[2] = MLArray[2];
+                        MLArray1[3] = MLArray[3];
+                        MLArray1[4] = MLArray[4];
                     }
                     else if (unit_mode == 3)
                     {
@@ -170,9 +209,9 @@ namespace WeldNode
 
                         MLArray1[0] = MLArray[0] * 25.4;
                         MLArray1[1] = MLArray[1] * 25.4;
-                        MLArray1[2] = MLArray[2] * 25.4;
-                        MLArray1[3] = MLArray[3] * 25.4;
-                        MLArray1[4] = MLArray[4] * 25.4;
+                        MLArray1[2] = MLArray[2];
+                        MLArray1[3] = MLArray[3];
+                        MLArray1[4] = MLArray[4];
                     }
 
                     // With no weave, the arc is one Circle through the interpolated and target
@@ -265,7 +304,7 @@ namespace WeldNode
                 else
                     list.Add("Line(\"CDP\", " + weldpointCollection[index].Coord[0].ToString() + ", " + weldpointCollection[index].Coord[1].ToString() + ", " + weldpointCollection[index].Coord[2].ToString()
                         + ", " + weldpointCollection[index].Coord[3].ToString() + ", " + weldpointCollection[index].Coord[4].ToString() + ", " + weldpointCollection[index].Coord[5].ToString() + ", " +
-                        + WeldDevice[wdindex].WD_LWSpeed.ToString() + ", 100, " + WeldDevice[wdindex].WD_Blending + ", false)");
+                        WeldDevice[wdindex].WD_LWSpeed.ToString() + ", 100, " + WeldDevice[wdindex].WD_Blending + ", false)");
             }
             catch (Exception ex)
             {
@@ -316,12 +355,16 @@ namespace WeldNode
                     WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed * 25.4, 0);
                     WP_Width = (float)Math.Round(WeaveProgram[wpindex].WP_Width * 25.4, 1);
                     WP_Step = (float)Math.Round(WeaveProgram[wpindex].WP_Step * 25.4, 1);
+                    // Layer offsets X and Z are inches here, as in WeldArcScript; the
+                    // caller's array is not changed.
+                    MLArray = new double[] { MLArray[0] * 25.4, MLArray[1] * 25.4, MLArray[2], MLArray[3], MLArray[4] };
                 }
                 else if (unit_mode == 3)
                 {
                     WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed * 25.4 / 60, 0);
                     WP_Width = (float)Math.Round(WeaveProgram[wpindex].WP_Width * 25.4, 1);
                     WP_Step = (float)Math.Round(WeaveProgram[wpindex].WP_Step * 25.4, 1);
+                    MLArray = new double[] { MLArray[0] * 25.4, MLArray[1] * 25.4, MLArray[2], MLArray[3], MLArray[4] };
                 }
 
                 WeavePathAPI wp = new WeavePathAPI();
