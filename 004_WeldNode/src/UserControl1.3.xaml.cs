@@ -166,8 +166,8 @@ namespace WeldNode
             regLT.Clear();
             for (int i = 0; i < 10; i++)
             {
-                WeldDevice.Add(new WD(i + 1, "", 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, false, 0, 0));
-                regWD.Add(new WD(i + 1, "", 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, false, 0, 0));
+                WeldDevice.Add(new WD(i + 1, "", 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 0, false, 0, 0));
+                regWD.Add(new WD(i + 1, "", 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0, 0, false, 0, 0));
                 WeaveProgram.Add(new WP(i + 1, "", 0, 0, 0, 0, 0, false));
                 regWP.Add(new WP(i + 1, "", 0, 0, 0, 0, 0, false));
                 LTParameter.Add(new LT { LT_Num = i + 1, LT_Title = "" });
