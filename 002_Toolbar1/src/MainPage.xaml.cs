@@ -47,6 +47,7 @@ namespace Toolbar1
             "Float",
             "String"
         };
+        public ObservableCollection<Variable> Variables { get; } = new ObservableCollection<Variable>();
         public MainPage()
         {                        
             InitializeComponent();
