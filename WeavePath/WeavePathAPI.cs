@@ -30,6 +30,19 @@ namespace WeavePath
         }
 
         /// <summary>
+        /// True when prev, target and next lie in a line (two of them the same included), so that
+        /// no arc runs through them: the angle at prev between the other two is within 1e-6 rad of
+        /// 0 or 180 degrees.
+        /// </summary>
+        public bool In_Line(double[] prev, double[] target, double[] next)
+        {
+            double[] u = { target[0] - prev[0], target[1] - prev[1], target[2] - prev[2] };
+            double[] v = { next[0] - prev[0], next[1] - prev[1], next[2] - prev[2] };
+            double[] w = Cross(u, v);
+            return Dot(w, w) <= 1e-12 * Dot(u, u) * Dot(v, v);
+        }
+
+        /// <summary>
         /// Zigzag along the arc from prev to target on the circle through prev, target and next,
         /// with the layer offset applied. Vertex 0 is the left vertex at prev.
         /// </summary>

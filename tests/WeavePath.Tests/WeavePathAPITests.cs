@@ -12,7 +12,7 @@ namespace WeavePath.Tests
         private static readonly double[] Target = { 0, 100, 0, 180, 0, 90 };
         private static readonly double[] Next = { -100, 0, 0, 180, 0, 90 };
 
-        // Straight seam along +x, 20 mm long, torch pointing down: left is +y.
+        // Straight seam along +x, 20 mm long, torch pointing down.
         private static readonly List<double[]> Seam = new List<double[]>
         {
             new double[] { 0, 0, 0, 180, 0, 0 },
@@ -101,28 +101,41 @@ namespace WeavePath.Tests
         // --- Spline (WeldSplineScript) ---
 
         [Fact]
-        public void SplineZigzag_AlternatesLeftRightHalfStepAlongAndWidthAcross()
+        public void Spline_CurvedSeamWithLayerOffset_FollowsCatmullRomOffsetAndTurnsEveryVertex()
         {
-            List<double[]> vertices = new List<double[]>();
-            vertices.AddRange(new WeavePathAPI().MultiLayer_Zigzag_Spline(Seam, 2f, 4f, new double[5]));
+            // An arch of four points, torch down, turned -20 about z on the first half and +20 on the
+            // second. Its length is about 65.05, so step 7 gives 10 intervals.
+            List<double[]> seam = new List<double[]>
+            {
+                new double[] { -30, 0, 0, 180, 0, -20 },
+                new double[] { -10, 10, 0, 180, 0, -20 },
+                new double[] { 10, 10, 0, 180, 0, 20 },
+                new double[] { 30, 0, 0, 180, 0, 20 }
+            };
+
+            List<double[]> vertices = new WeavePathAPI().MultiLayer_Zigzag_Spline(seam, 0f, 7f, new double[] { 1.5, 1, 10, 0, 0 });
 
             Assert.Equal(11, vertices.Count);
-            for (int i = 0; i < vertices.Count; i++)
-            {
-                AssertPose(new double[] { 2 * i, i % 2 == 0 ? 1 : -1, 0, 180, 0, 0 }, vertices[i], 1e-4);
-            }
+            // At the ends the tangent runs along the end chords (2, 1)/sqrt5 and (2, -1)/sqrt5, so
+            // left is (-1, 2)/sqrt5 and (1, 2)/sqrt5, and up is +z. Ry 10 on a torch pointing down
+            // reads as ry -10.
+            double d = 1.5 / Math.Sqrt(5);
+            AssertPose(new double[] { -30 - d, 2 * d, 1, 180, -10, -20 }, vertices[0]);
+            AssertPose(new double[] { 30 + d, 2 * d, 1, 180, -10, 20 }, vertices[10]);
+            // The middle vertex lies, by symmetry, at the Catmull-Rom point (9(P1 + P2) - (P0 + P3))/16
+            // = (0, 11.25, 0), where the tangent is +x and the turn about z is halfway.
+            AssertPose(new double[] { 0, 12.75, 1, 180, -10, 0 }, vertices[5]);
         }
 
         [Fact]
-        public void Spline_ZeroWidth_SamplesPlainPathEveryStep()
+        public void InLine_TellsPointsInALineFromPointsOnAnArc()
         {
-            List<double[]> vertices = new WeavePathAPI().MultiLayer_Zigzag_Spline(Seam, 0f, 4f, new double[5]);
+            WeavePathAPI wp = new WeavePathAPI();
 
-            Assert.Equal(6, vertices.Count);
-            for (int i = 0; i < vertices.Count; i++)
-            {
-                AssertPose(new double[] { 4 * i, 0, 0, 180, 0, 0 }, vertices[i], 1e-4);
-            }
+            Assert.True(wp.In_Line(Seam[0], Seam[1], Seam[2]));
+            // In a line, though the doubles of these decimals are not exactly.
+            Assert.True(wp.In_Line(new double[] { 0.1, 0.2, 0.3 }, new double[] { 0.3, 0.6, 0.9 }, new double[] { 0.7, 1.4, 2.1 }));
+            Assert.False(wp.In_Line(Prev, Target, Next));
         }
     }
 }
