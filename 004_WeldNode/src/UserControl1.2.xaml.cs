@@ -11,6 +11,7 @@ using System.Collections;
 using Microsoft.Win32;
 using System.IO;
 using TMcraft;
+using WeavePath;
 namespace WeldNode
 {
     public partial class UserControl1 : UserControl, ITMcraftNodeEntry
@@ -32,11 +33,12 @@ namespace WeldNode
         /// <summary>
         /// Path-mode script: the preset declarations, then one pass for each switched-on row of the
         /// multilayer program selected on Page_ML (one pass with zero offsets when none is on).
-        /// Each pass is: MoveMLTransScript, pre-flow, arc start, the seam from the first weld point
-        /// (Function 5) to the last point (WeldArcScript for each point after the first when the
-        /// seam has two or three points, else one WeldSplineScript pass), WaitQueueTag, arc end,
-        /// post-flow. Gas and arc use the weld device of the first weld point. Without a first
-        /// weld point MoveMLTransScript writes nothing, and there is no pass.
+        /// Each pass is: a CPP move to where that pass's weld starts (the first weld point, Function
+        /// 5, with the layer offset applied as WeavePath computes it for the seam), pre-flow, arc
+        /// start, the seam from the first weld point to the last point (WeldArcScript for each point
+        /// after the first when the seam has exactly three points not in a line, else one
+        /// WeldSplineScript pass), WaitQueueTag, arc end, post-flow. The move, gas and arc use the
+        /// weld device of the first weld point. Without a first weld point there is no pass.
         /// </summary>
         public List<string> ScriptCommand_Path()
         {
@@ -51,21 +53,40 @@ namespace WeldNode
                 {
                     layers.Add(new double[5]);
                 }
+                WeavePathAPI wp = new WeavePathAPI();
+                List<double[]> points = weldpointCollection.Skip(sindex).Select(x => Array.ConvertAll(x.Coord, Convert.ToDouble)).ToList();
+                // No arc runs through three points in a line, so such a seam is welded as a spline.
+                bool arc = points.Count == 3 && !wp.In_Line(points[0], points[1], points[2]);
                 foreach (double[] MLArray in layers)
                 {
-                    strList.AddRange(MoveMLTransScript(sindex));
+                    // Layer X and Z and the weave width are inches in modes 2 and 3, converted as
+                    // the seam builders convert them.
+                    double[] ml = MLArray;
+                    float width = WeaveProgram[first.WP].WP_Width;
+                    if (unit_mode == 2 || unit_mode == 3)
+                    {
+                        ml = new double[] { MLArray[0] * 25.4, MLArray[1] * 25.4, MLArray[2], MLArray[3], MLArray[4] };
+                        width = (float)Math.Round(width * 25.4, 1);
+                    }
+                    // Vertex 0 of a spline pass does not depend on the step, so one step over the
+                    // whole seam gives it. A seam of one point has no direction to offset along.
+                    double[] start = points.Count == 1 ? points[0]
+                        : arc ? wp.Offset_Point_Arc_new(points[0], points[1], points[2], ml).current
+                        : wp.MultiLayer_Zigzag_Spline(points, width, float.PositiveInfinity, ml)[0];
+                    strList.Add("Line(\"CPP\", " + string.Join(", ", start.Select(x => (float)Math.Round(x, 2))) + ", " +
+                        WeldDevice[first.WD].WD_MSpeed.ToString() + ", 100, " + WeldDevice[first.WD].WD_Blending.ToString() + ", false)");
                     strList.AddRange(WeldPreFlow(first.WD));
                     strList.AddRange(WeldStartIO(first.WD));
-                    if (eindex - sindex > 2)
-                    {
-                        strList.AddRange(WeldSplineScript(sindex, eindex, MLArray));
-                    }
-                    else
+                    if (arc)
                     {
                         for (int i = sindex + 1; i <= eindex; i++)
                         {
                             strList.AddRange(WeldArcScript(i, MLArray));
                         }
+                    }
+                    else if (eindex > sindex)
+                    {
+                        strList.AddRange(WeldSplineScript(sindex, eindex, MLArray));
                     }
                     // As in laser-tracking mode, the arc ends only after the weld motion is done.
                     strList.Add("WaitQueueTag()");
