@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -15,7 +17,8 @@ namespace WeldNode
     {
         private UserControl1 Main = null;
 
-        private string previousText = string.Empty;
+        // The last valid text of each box, so a rejected change puts back that box's own value.
+        private ConditionalWeakTable<TextBox, string> previousText = new ConditionalWeakTable<TextBox, string>();
 
         private List<string> WDStringList = new List<string>();
         private List<string> WPStringList = new List<string>();
@@ -112,7 +115,7 @@ namespace WeldNode
 
                     Window mainWindow = Window.GetWindow(this);
                     UserControl1.KeyPadWindow = new NumericKeyPad();
-                    UserControl1.KeyPadWindow.SendMessage += PreviousTextChanged;
+                    UserControl1.KeyPadWindow.SendMessage += text => PreviousTextChanged(textBox, text);
                     UserControl1.KeyPadWindow.WindowStartupLocation = WindowStartupLocation.Manual;
 
                     Point relativeLocation = textBox.TransformToAncestor(mainWindow).Transform(new Point(0, 0));
@@ -150,9 +153,9 @@ namespace WeldNode
                 }
             }
         }
-        private void PreviousTextChanged(string previousString)
+        private void PreviousTextChanged(TextBox textBox, string previousString)
         {
-            previousText = previousString;
+            previousText.AddOrUpdate(textBox, previousString);
         }
         #endregion
 
@@ -253,9 +256,9 @@ namespace WeldNode
                 text = new Regex(@"^(-?((180)|((1[0-7][0-9]|[1-9]?[0-9])))?)$");
             }
 
-            // The check is made against the text as it would be after the key is inserted at the
-            // caret; selected text being replaced is not removed first.
-            if (!text.IsMatch(newText.Insert(selectionStart, e.Text).ToString()))
+            // The check is made against the text as it would be after the key replaces the
+            // selected text at the caret.
+            if (!text.IsMatch(newText.Remove(selectionStart, spConstrain.SelectionLength).Insert(selectionStart, e.Text).ToString()))
             {
                 e.Handled = true;
             }
@@ -280,15 +283,15 @@ namespace WeldNode
 
             if (regex.IsMatch(currentText))
             {
-                previousText = currentText;
+                previousText.AddOrUpdate(spConstrain, currentText);
             }
             else
             {
                 // Text that fails the pattern, e.g. from paste or the keypad, is reverted to the
-                // last value that passed. previousText is shared by all fields on this page and is
-                // also set by the keypad.
-                spConstrain.Text = previousText;
-                spConstrain.CaretIndex = previousText.Length;
+                // last value that passed in this same field.
+                previousText.TryGetValue(spConstrain, out string lastText);
+                spConstrain.Text = lastText ?? string.Empty;
+                spConstrain.CaretIndex = spConstrain.Text.Length;
             }
         }
         #endregion
@@ -323,9 +326,10 @@ namespace WeldNode
                     int groupNum = selectList.ML_Num;
                     int deleteNum = UserControl1.current_ML.ML_Num;
 
-                    // Every row at or after the deleted one is renumbered down by one before
-                    // removal, so ML_Num keeps matching list index + 1, which all later lookups
-                    // rely on through ML_Num - 1.
+                    // The row is removed first, so a number that fits no row throws before any row
+                    // changes. Every row after it is then renumbered down by one, so ML_Num keeps
+                    // matching list index + 1, which all later lookups rely on through ML_Num - 1.
+                    Main.MLDisplay.RemoveAt(deleteNum - 1);
                     foreach (var item in Main.MLDisplay)
                     {
                         if (item.ML_Num >= deleteNum)
@@ -334,11 +338,12 @@ namespace WeldNode
                     // The layer list is kept at exactly 200 rows: after removing one row, a blank
                     // row numbered 200 is appended at index 199 so the count and the numbering
                     // 1..200 stay intact.
-                    Main.MLDisplay.RemoveAt(deleteNum - 1);
                     Main.MLDisplay.Insert(199, new UserControl1.ML(
                         200, false, 0, 0, 0, 0, 0, false, 0, 0, WDStringList, WPStringList));
                     ML_Content_DataGrid.Items.Refresh();
                     ML_Content_DataGrid.SelectedIndex = deleteNum - 1;
+                    // The highlighted row is the current row, so a second Delete removes it.
+                    UserControl1.current_ML = ML_Content_DataGrid.SelectedItem as UserControl1.ML;
 
                     // regML is rebuilt as a separate snapshot of every row after each change;
                     // Cancel and Edit restore values from it through Data_Initial, so it must be
@@ -370,7 +375,10 @@ namespace WeldNode
                     CheckedActive(selectList, UserControl1.current_ML);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"Delete Error: \n{ex.Message}");
+            }
         }
         private void bt_insBefore_Click(object sender, RoutedEventArgs e)
         {
@@ -383,6 +391,10 @@ namespace WeldNode
                     int groupNum = selectList.ML_Num;
                     int insertNum = UserControl1.current_ML.ML_Num;
 
+                    // The fields are parsed before any row changes, so a field that does not parse
+                    // leaves the numbering as it was.
+                    UserControl1.ML insertML = new UserControl1.ML(
+                        insertNum, false, float.Parse(tbML_insX.Text, CultureInfo.InvariantCulture), float.Parse(tbML_insZ.Text, CultureInfo.InvariantCulture), int.Parse(tbML_insRY.Text), int.Parse(tbML_insRZ.Text), int.Parse(tbML_insPathRY.Text), false, 0, 0, WDStringList, WPStringList);
                     // Rows at or after the insert point are shifted up by one first, so the new
                     // row can take insertNum and numbering stays equal to index + 1.
                     foreach (var item in Main.MLDisplay)
@@ -390,14 +402,14 @@ namespace WeldNode
                         if (item.ML_Num >= insertNum)
                             item.ML_Num += 1;
                     }
-                    Main.MLDisplay.Insert(insertNum - 1, new UserControl1.ML(
-                        insertNum, false, float.Parse(tbML_insX.Text), float.Parse(tbML_insZ.Text), int.Parse(tbML_insRY.Text), int.Parse(tbML_insRZ.Text), int.Parse(tbML_insPathRY.Text), false, 0, 0, WDStringList, WPStringList));
+                    Main.MLDisplay.Insert(insertNum - 1, insertML);
                     // Inserting makes the list 201 rows long; dropping index 200 discards the last
                     // layer so the group stays at 200. Whatever was in layer 200 before the insert
                     // is lost.
                     Main.MLDisplay.RemoveAt(200);
                     ML_Content_DataGrid.Items.Refresh();
                     ML_Content_DataGrid.SelectedIndex = insertNum - 1;
+                    UserControl1.current_ML = ML_Content_DataGrid.SelectedItem as UserControl1.ML;
 
                     UserControl1.regML.Clear();
                     for (int i = 0; i < Main.MLDisplay.Count; i++)
@@ -424,7 +436,11 @@ namespace WeldNode
                     ML_Content_DataGrid.IsEnabled = true;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // The panel stays open, so the field can be mended or the insert cancelled.
+                MessageBox.Show($"Insert Error: \n{ex.Message}");
+            }
         }
         private void bt_insAfter_Click(object sender, RoutedEventArgs e)
         {
@@ -444,7 +460,7 @@ namespace WeldNode
                     if (insertNum == Main.MLDisplay.Count)
                     {
                         Main.MLDisplay.Insert(insertNum - 1, new UserControl1.ML(
-                            insertNum, false, float.Parse(tbML_insX.Text), float.Parse(tbML_insZ.Text), int.Parse(tbML_insRY.Text), int.Parse(tbML_insRZ.Text), int.Parse(tbML_insPathRY.Text), false, 0, 0, WDStringList, WPStringList));
+                            insertNum, false, float.Parse(tbML_insX.Text, CultureInfo.InvariantCulture), float.Parse(tbML_insZ.Text, CultureInfo.InvariantCulture), int.Parse(tbML_insRY.Text), int.Parse(tbML_insRZ.Text), int.Parse(tbML_insPathRY.Text), false, 0, 0, WDStringList, WPStringList));
                         Main.MLDisplay.RemoveAt(200);
                         ML_Content_DataGrid.Items.Refresh();
                         ML_Content_DataGrid.SelectedIndex = insertNum - 1;
@@ -453,18 +469,21 @@ namespace WeldNode
                     {
                         // Only rows after the selected one shift; the new row goes at index
                         // insertNum and gets number insertNum + 1. Example: selecting layer 5 puts
-                        // the new row at index 5 as layer 6, and the old 6..199 become 7..200.
+                        // the new row at index 5 as layer 6, and the old 6..199 become 7..200. The
+                        // fields are parsed before the shift.
+                        UserControl1.ML insertML = new UserControl1.ML(
+                            insertNum + 1, false, float.Parse(tbML_insX.Text, CultureInfo.InvariantCulture), float.Parse(tbML_insZ.Text, CultureInfo.InvariantCulture), int.Parse(tbML_insRY.Text), int.Parse(tbML_insRZ.Text), int.Parse(tbML_insPathRY.Text), false, 0, 0, WDStringList, WPStringList);
                         foreach (var item in Main.MLDisplay)
                         {
                             if (item.ML_Num >= insertNum + 1)
                                 item.ML_Num += 1;
                         }
-                        Main.MLDisplay.Insert(insertNum, new UserControl1.ML(
-                            insertNum + 1, false, float.Parse(tbML_insX.Text), float.Parse(tbML_insZ.Text), int.Parse(tbML_insRY.Text), int.Parse(tbML_insRZ.Text), int.Parse(tbML_insPathRY.Text), false, 0, 0, WDStringList, WPStringList));
+                        Main.MLDisplay.Insert(insertNum, insertML);
                         Main.MLDisplay.RemoveAt(200);
                         ML_Content_DataGrid.Items.Refresh();
                         ML_Content_DataGrid.SelectedIndex = insertNum;
                     }
+                    UserControl1.current_ML = ML_Content_DataGrid.SelectedItem as UserControl1.ML;
 
                     UserControl1.regML.Clear();
                     for (int i = 0; i < Main.MLDisplay.Count; i++)
@@ -491,7 +510,11 @@ namespace WeldNode
                     ML_Content_DataGrid.IsEnabled = true;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // The panel stays open, so the field can be mended or the insert cancelled.
+                MessageBox.Show($"Insert Error: \n{ex.Message}");
+            }
         }
         private void btnML_InsertCancel_Click(object sender, RoutedEventArgs e)
         {
