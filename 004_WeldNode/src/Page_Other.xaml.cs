@@ -22,7 +22,8 @@ namespace WeldNode
         private UserControl1 Main = null;
         TMcraftNodeAPI TMNodeEditor;
 
-        string previousText = string.Empty;
+        // The last valid text of each box, so a rejected change puts back that box's own value.
+        ConditionalWeakTable<TextBox, string> previousText = new ConditionalWeakTable<TextBox, string>();
         int? pre_mode;
 
         public Page_Other(UserControl1 main)

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -15,7 +16,8 @@ namespace WeldNode
     public partial class Page_WD : UserControl
     {
         private UserControl1 Main = null;
-        private string previousText = string.Empty;
+        // The last valid text of each box, so a rejected change puts back that box's own value.
+        private ConditionalWeakTable<TextBox, string> previousText = new ConditionalWeakTable<TextBox, string>();
 
         public Page_WD(UserControl1 main)
         {
@@ -54,9 +56,9 @@ namespace WeldNode
             }
             else if (textbox.Name == "tb_WD_ECurrent" || textbox.Name == "tb_WD_SCurrent")
             {
-                // Current runs from 0 to 500 with one decimal. Only "500" or "500.0" is allowed at
-                // the top, so "500.5" fails.
-                reg = new Regex("^([1-9]?[0-9]?[0-9]?(\\.[0-9]?)?|500(\\.0?)?)$");
+                // Current runs from 0 to 500 with one decimal. Three digits start with 1 to 4, and
+                // only "500" or "500.0" is allowed at the top, so "500.5" and "501" fail.
+                reg = new Regex("^([1-4]?[0-9]?[0-9]?(\\.[0-9]?)?|500(\\.0?)?)$");
             }
             else if (textbox.Name == "tb_WD_RecipeSpeedLW")
             {
@@ -64,10 +66,11 @@ namespace WeldNode
                 reg = new Regex(@"^\d*(\.\d{0,2})?$");
             }
 
-            // The typed text is inserted at the caret so the whole future value is checked, not
-            // just the new character. For example, typing "4" before "5" in "5" tests "45". If it
-            // fails, marking the event handled stops the character from reaching the box.
-            if (!(reg.IsMatch(sb.Insert(index, e.Text).ToString())))
+            // The typed text replaces the selection at the caret so the whole future value is
+            // checked, not just the new character. For example, typing "4" before "5" in "5"
+            // tests "45". If it fails, marking the event handled stops the character from reaching
+            // the box.
+            if (!(reg.IsMatch(sb.Remove(index, textbox.SelectionLength).Insert(index, e.Text).ToString())))
             {
                 e.Handled = true;
             }
@@ -75,8 +78,9 @@ namespace WeldNode
         private void PNumericOnly(object sender, TextCompositionEventArgs e)
         {
             Regex reg = new Regex(@"^\d*(\.\d{0,1})?$");
+            TextBox textbox = sender as TextBox;
 
-            if (!(reg.IsMatch((sender as TextBox).Text + e.Text)))
+            if (!(reg.IsMatch(textbox.Text.Remove(textbox.SelectionStart, textbox.SelectionLength).Insert(textbox.SelectionStart, e.Text))))
             {
                 e.Handled = true;
             }
@@ -85,7 +89,8 @@ namespace WeldNode
         {
             // The first digit must be 1 to 9, so empty input, zero and leading zeros fail.
             Regex reg = new Regex(@"^[1-9]\d*$");
-            if (!(reg.IsMatch((sender as TextBox).Text + e.Text)))
+            TextBox textbox = sender as TextBox;
+            if (!(reg.IsMatch(textbox.Text.Remove(textbox.SelectionStart, textbox.SelectionLength).Insert(textbox.SelectionStart, e.Text))))
             {
                 e.Handled = true;
             }
@@ -107,7 +112,7 @@ namespace WeldNode
             }
             else if (textbox.Name == "tb_WD_ECurrent" || textbox.Name == "tb_WD_SCurrent")
             {
-                reg = new Regex("^([1-9]?[0-9]?[0-9]?(\\.[0-9]?)?|500(\\.0?)?)$");
+                reg = new Regex("^([1-4]?[0-9]?[0-9]?(\\.[0-9]?)?|500(\\.0?)?)$");
             }
             else if (textbox.Name == "tb_WD_RecipeSpeedLW")
             {
@@ -118,15 +123,15 @@ namespace WeldNode
             // checked here. An invalid result is replaced with the last accepted text.
             if (reg.IsMatch(text))
             {
-                // previousText is one field shared by every box on the page. It holds the last
-                // valid text of whichever box last changed.
-                previousText = text;
+                // previousText holds the last valid text of each box on its own.
+                previousText.AddOrUpdate(textbox, text);
             }
             else
             {
-                textbox.Text = previousText;
+                previousText.TryGetValue(textbox, out string lastText);
+                textbox.Text = lastText ?? string.Empty;
                 // Setting Text moves the caret to the start, so it is put back at the end.
-                textbox.CaretIndex = previousText.Length;
+                textbox.CaretIndex = textbox.Text.Length;
             }
         }
         private void PNumericOnly_TextChanged(object sender, TextChangedEventArgs e)
@@ -138,12 +143,13 @@ namespace WeldNode
 
             if (reg.IsMatch(text))
             {
-                previousText = text;
+                previousText.AddOrUpdate(textbox, text);
             }
             else
             {
-                textbox.Text = previousText;
-                textbox.CaretIndex = previousText.Length;
+                previousText.TryGetValue(textbox, out string lastText);
+                textbox.Text = lastText ?? string.Empty;
+                textbox.CaretIndex = textbox.Text.Length;
             }
         }
         private void PINumericOnly_TextChanged(object sender, TextChangedEventArgs e)
@@ -151,16 +157,19 @@ namespace WeldNode
             var textbox = sender as TextBox;
 
             string text = textbox.Text;
-            Regex reg = new Regex(@"^[1-9]\d*$");
+            // An empty box also passes here, so the last digit can be deleted before a new value
+            // is typed.
+            Regex reg = new Regex(@"^([1-9]\d*)?$");
 
             if (reg.IsMatch(text))
             {
-                previousText = text;
+                previousText.AddOrUpdate(textbox, text);
             }
             else
             {
-                textbox.Text = previousText;
-                textbox.CaretIndex = previousText.Length;
+                previousText.TryGetValue(textbox, out string lastText);
+                textbox.Text = lastText ?? string.Empty;
+                textbox.CaretIndex = textbox.Text.Length;
             }
         }
 
@@ -168,9 +177,9 @@ namespace WeldNode
         /// The keypad reports the value it wrote, so a later revert falls back to that value
         /// instead of stale text.
         /// </summary>
-        private void PreviousTextChanged(string previousString)
+        private void PreviousTextChanged(TextBox textBox, string previousString)
         {
-            previousText = previousString;
+            previousText.AddOrUpdate(textBox, previousString);
         }
         /// <summary>
         /// Discards unsaved grid edits by copying the stored regWD values back. It also clears
@@ -311,7 +320,7 @@ namespace WeldNode
                     Window mainWindow = Window.GetWindow(this);
 
                     UserControl1.KeyPadWindow = new NumericKeyPad();
-                    UserControl1.KeyPadWindow.SendMessage += PreviousTextChanged;
+                    UserControl1.KeyPadWindow.SendMessage += text => PreviousTextChanged(textBox, text);
 
                     UserControl1.KeyPadWindow.WindowStartupLocation = WindowStartupLocation.Manual;
                     Point relativePoint = textBox.TransformToAncestor(mainWindow).Transform(new Point(0, 0));

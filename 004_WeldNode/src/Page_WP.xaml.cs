@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -17,7 +18,8 @@ namespace WeldNode
     public partial class Page_WP : UserControl
     {
         UserControl1 Main = null;
-        string previousText = string.Empty;
+        // The last valid text of each box, so a rejected change puts back that box's own value.
+        ConditionalWeakTable<TextBox, string> previousText = new ConditionalWeakTable<TextBox, string>();
         public Page_WP(UserControl1 main)
         {
             InitializeComponent();
@@ -37,12 +39,14 @@ namespace WeldNode
         #region 數值檢查
         /// <summary>
         /// Used for the dwell-time boxes: digits with at most one decimal digit. "1.5" passes and
-        /// "1.55" is blocked.
+        /// "1.55" is blocked. The typed text is tested as it would replace the selection at the
+        /// caret.
         /// </summary>
         private void PNumericOnly(object sender, TextCompositionEventArgs e)
         {
             Regex regex = new Regex(@"^\d*(\.\d{0,1})?$");
-            if (!regex.IsMatch((sender as TextBox).Text + e.Text))
+            TextBox textBox = sender as TextBox;
+            if (!regex.IsMatch(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text)))
             {
                 e.Handled = true;
             }
@@ -56,18 +60,19 @@ namespace WeldNode
             Regex regex = new Regex(@"^\d*(\.\d{0,1})?$");
             if (regex.IsMatch(text))
             {
-                previousText = text;
+                previousText.AddOrUpdate(textBox, text);
                 return;
             }
 
-            textBox.Text = previousText;
-            textBox.CaretIndex = previousText.Length;
+            previousText.TryGetValue(textBox, out string lastText);
+            textBox.Text = lastText ?? string.Empty;
+            textBox.CaretIndex = textBox.Text.Length;
 
         }
 
         /// <summary>
-        /// Tests the text as it would be with the typed characters inserted at the caret, because
-        /// the box's Text does not include e.Text yet.
+        /// Tests the text as it would be with the typed characters replacing the selection at the
+        /// caret, because the box's Text does not include e.Text yet.
         /// </summary>
         private void SpConstrainNumeric(object sender, TextCompositionEventArgs e)
         {
@@ -105,7 +110,7 @@ namespace WeldNode
                 }
             }
 
-            if (!regex.IsMatch(text.Insert(index, e.Text).ToString()))
+            if (!regex.IsMatch(text.Remove(index, textBox.SelectionLength).Insert(index, e.Text).ToString()))
             {
                 e.Handled = true;
             }
@@ -118,8 +123,7 @@ namespace WeldNode
 
         /// <summary>
         /// Catches changes that bypass PreviewTextInput, such as paste or the keypad. Text that
-        /// fails the pattern is reverted to previousText. That field is shared by all boxes on the
-        /// page.
+        /// fails the pattern is reverted to the last text of the same box that passed.
         /// </summary>
         private void SpConstrainNumeric_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -153,12 +157,13 @@ namespace WeldNode
 
             if (regex.IsMatch(text))
             {
-                previousText = text;
+                previousText.AddOrUpdate(textBox, text);
             }
             else
             {
-                textBox.Text = previousText;
-                textBox.CaretIndex = previousText.Length;
+                previousText.TryGetValue(textBox, out string lastText);
+                textBox.Text = lastText ?? string.Empty;
+                textBox.CaretIndex = textBox.Text.Length;
             }
             if (textBox.Name == "tbWeaveWidth" || textBox.Name == "tbWeaveStep")
             {
@@ -326,9 +331,9 @@ namespace WeldNode
         /// The keypad reports its value through this, so the TextChanged check compares against
         /// keypad input rather than a stale value from another box.
         /// </summary>
-        private void PreviousTextChanged(string previousString)
+        private void PreviousTextChanged(TextBox textBox, string previousString)
         {
-            previousText = previousString;
+            previousText.AddOrUpdate(textBox, previousString);
         }
         #endregion
 
@@ -502,7 +507,7 @@ namespace WeldNode
                     KeyPadWindow.Close();
                 }
                 KeyPadWindow = new NumericKeyPad();
-                KeyPadWindow.SendMessage += new NumericKeyPad.setTextValue(PreviousTextChanged);
+                KeyPadWindow.SendMessage += new NumericKeyPad.setTextValue(text => PreviousTextChanged(clickedTextBoxT, text));
                 KeyPadWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
 
                 Point relativePointT = clickedTextBoxT.TransformToAncestor(windowT)

@@ -33,9 +33,9 @@ namespace WeldNode
                     }
                     Window? window = Window.GetWindow(this);
                     UserControl1.KeyPadWindow = new NumericKeyPad();
-                    // The keypad reports typed text through this callback into previousText, which
-                    // PNumericOnly_TextChanged restores when new input is rejected.
-                    UserControl1.KeyPadWindow.SendMessage += new NumericKeyPad.setTextValue(PreviousTextChanged);
+                    // The keypad reports typed text through this callback into previousText for
+                    // this box, which PNumericOnly_TextChanged restores when new input is rejected.
+                    UserControl1.KeyPadWindow.SendMessage += new NumericKeyPad.setTextValue(text => PreviousTextChanged(_sendFrom, text));
                     UserControl1.KeyPadWindow.WindowStartupLocation = WindowStartupLocation.Manual;
 
                     // This gives the box's top-left corner in window coordinates. Adding the
@@ -81,18 +81,19 @@ namespace WeldNode
             }
         }
 
-        private void PreviousTextChanged(string previousString)
+        private void PreviousTextChanged(TextBox textBox, string previousString)
         {
-            previousText = previousString;//獲取到按下的字符
+            previousText.AddOrUpdate(textBox, previousString);//獲取到按下的字符
         }
 
         private void PNumericOnly(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
             // This allows digits with at most one decimal digit: "12", "12.", ".5" and "12.3"
-            // pass, "12.34" does not. The new text is tested as if appended at the end, whatever
-            // the caret position.
+            // pass, "12.34" does not. The new text is tested as it would replace the selection at
+            // the caret.
             Regex regex = new Regex(@"^\d*(\.\d{0,1})?$");// int or double
-            if (!regex.IsMatch((sender as TextBox).Text + e.Text))
+            TextBox textBox = sender as TextBox;
+            if (!regex.IsMatch(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text)))
             {
                 e.Handled = true;
             }
@@ -109,14 +110,15 @@ namespace WeldNode
 
             if (regex.IsMatch(lastValue))
             {
-                previousText = lastValue;
+                previousText.AddOrUpdate(content, lastValue);
             }
             else
             {
-                content.Text = previousText;//輸入阻擋
+                previousText.TryGetValue(content, out string lastText);
+                content.Text = lastText ?? string.Empty;//輸入阻擋
                 // The caret is moved to the end, because assigning Text would otherwise leave it
                 // at the start.
-                content.CaretIndex = previousText.Length; //游標回到最後一個
+                content.CaretIndex = content.Text.Length; //游標回到最後一個
             }
 
         }
@@ -295,7 +297,7 @@ namespace WeldNode
             // This accepts an optional minus followed by one digit, "1" or "10". The check only
             // colours the border red or black and never blocks input.
             if (tb.Name == "tb_LTAdjustTip") { regex = new Regex(@"^[-]?([0-9]?|10?)$"); }
-            if (regex.IsMatch(sb.Insert(oldSelectionStart, e.Text).ToString()) == false)
+            if (regex.IsMatch(sb.Remove(oldSelectionStart, tb.SelectionLength).Insert(oldSelectionStart, e.Text).ToString()) == false)
             {
                 tb.BorderBrush = System.Windows.Media.Brushes.Red;//根據輸入結果判斷輸入是否合法
             }
@@ -314,9 +316,9 @@ namespace WeldNode
             Regex regex = new Regex(@"");
             if (lastNumText.Name == "tb_LTAdjustTip")
             {
-                // This extends the preview rule to finished text such as "-10". As above, only the
-                // border colour changes.
-                regex = new Regex(@"^[-]?([0-9]?|10?|-10?)$");
+                // The same rule as the preview check, applied to finished text such as "-10". As
+                // above, only the border colour changes.
+                regex = new Regex(@"^[-]?([0-9]?|10?)$");
             }
 
 
