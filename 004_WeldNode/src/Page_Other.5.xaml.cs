@@ -22,7 +22,8 @@ namespace WeldNode
                 {
                     string text;
 
-                    if (TMNodeEditor != null)
+                    // The file is read from the folder the list was filled from.
+                    if (Directory.Exists("../../../TextFiles"))
                         text = File.ReadAllText("../../../TextFiles/" + listTextFiles.SelectedItem?.ToString());
                     else
                         text = File.ReadAllText("../" + listTextFiles.SelectedItem?.ToString());
@@ -30,14 +31,25 @@ namespace WeldNode
                     List<string> textList = new List<string>();
                     int startIndex = 0;
                     int depth = 0;
+                    bool inString = false;
                     // Splits the file into its top-level JSON arrays by bracket depth. Each chunk
                     // ends where depth returns to zero, so "[a][b]" gives "[a]" and "[b]".
-                    // Brackets inside string values are counted too, so a name holding '[' or ']'
-                    // shifts every later chunk. Any text outside brackets also hits depth zero and
-                    // becomes its own chunk.
+                    // Brackets inside string values are not counted: a string runs to the next
+                    // quote that no backslash escapes. Any text outside brackets also hits depth
+                    // zero and becomes its own chunk.
                     for (int i = 0; i < text.Length; i++)
                     {
-                        if (text[i] == '[')
+                        if (inString)
+                        {
+                            if (text[i] == '\\')
+                                i++;
+                            else if (text[i] == '"')
+                                inString = false;
+                            continue;
+                        }
+                        if (text[i] == '"')
+                            inString = true;
+                        else if (text[i] == '[')
                             depth++;
                         else if (text[i] == ']')
                             depth--;

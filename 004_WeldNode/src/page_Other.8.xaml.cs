@@ -171,10 +171,9 @@ namespace WeldNode
             }
             
             if (TMNodeEditor != null){
-                // ToList()[0] throws if the saved frame name has no match in CBase or CTcp, and
-                // this handler has no catch.
-                CB_Base.SelectedItem = Main.CBase.Where(x => x.Base_Name == UserControl1.FrameSetting[0]).ToList()[0];//獲取選取框 真實 機械設置的Base
-                CB_Tcp.SelectedItem = Main.CTcp.Where(x => x.Tcp_Name == UserControl1.FrameSetting[1]).ToList()[0];//獲取選取框 真實 Tcp
+                // A saved frame name with no match in CBase or CTcp leaves that box unselected.
+                CB_Base.SelectedItem = Main.CBase.Where(x => x.Base_Name == UserControl1.FrameSetting[0]).FirstOrDefault();//獲取選取框 真實 機械設置的Base
+                CB_Tcp.SelectedItem = Main.CTcp.Where(x => x.Tcp_Name == UserControl1.FrameSetting[1]).FirstOrDefault();//獲取選取框 真實 Tcp
             }
             
             CB_Language.ItemsSource = Main.LanguageList;//語言讀取
