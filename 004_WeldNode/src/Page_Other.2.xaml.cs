@@ -1,6 +1,7 @@
 using EasyModbus;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 
 
@@ -17,6 +18,9 @@ namespace WeldNode
     /// </summary>
     public partial class Page_Other : UserControl
     {
+        // The test loop started last; a new test waits for it to end before it starts its own.
+        private Thread testModbusThread;
+
         private void btnBack2OtherPage_Click(object sender, RoutedEventArgs e)
         {
             lbSettingWelding.Content = "";
@@ -116,29 +120,28 @@ namespace WeldNode
                     }
 
                     // Variables[0] holds an expression text that uses var_Weld_VoltageTarget1 as
-                    // a placeholder. The placeholder is replaced by the current target before
-                    // evaluation. Example: "var_Weld_VoltageTarget1*2" with a target of 12.5
-                    // becomes "12.5*2", which evaluates to 25.
-                    string s_VoltageOutput = Main.Variables[0].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    // a placeholder. The placeholder is replaced by the current target, written
+                    // with a decimal point as the evaluator reads it, before evaluation. Example:
+                    // "var_Weld_VoltageTarget1*2" with a target of 12.5 becomes "12.5*2", which
+                    // evaluates to 25.
+                    string s_VoltageOutput = Main.Variables[0].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     // DataTable.Compute evaluates the text as a DataColumn expression. A malformed
                     // expression throws, and the catch below reports it in a message box.
                     String x = new System.Data.DataTable().Compute(s_VoltageOutput, null).ToString();     // 計算運算式
-                    // float.Parse follows the current culture, just like the ToString calls above
-                    // it. A locale that uses a comma as the decimal mark can break the round trip
-                    // through the expression evaluator.
+                    // The result is written and parsed back in the current culture.
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(x); // 轉換為浮點數
 
                     // Same substitution for current, using Variables[1]. Example:
                     // "var_Weld_CurrentTarget1+10" with a target of 150 gives 160.
-                    string s_CurrentOutput = Main.Variables[1].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string s_CurrentOutput = Main.Variables[1].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     String y = new System.Data.DataTable().Compute(s_CurrentOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(y); // 轉換為浮點數
 
                     // Both computed outputs are pushed to the project variables in one call, as
                     // name/value string pairs.
                     List<string[]> Target_List = new List<string[]>();
-                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     Target_List.Add(l11);
                     Target_List.Add(l12);
                     TMNodeEditor.VariableProvider.ChangeProjectVariableValue(Target_List);
@@ -155,9 +158,12 @@ namespace WeldNode
             UserControl1.regIP = TB_Modbus.Text;
             // 創建一個新的執行緒
             Thread TestWireForward_Alive = new Thread(TestWireForward_Modbus);
-            // The loop runs until something else sets bTestModbus to false. Each click starts
-            // another thread, so repeated clicks can run several writers against the same welder
-            // at once.
+            // The loop runs until something else sets bTestModbus to false. A loop still running
+            // from an earlier click is stopped and waited for first, so only one thread writes to
+            // the welder.
+            UserControl1.bTestModbus = false;
+            testModbusThread?.Join();
+            testModbusThread = TestWireForward_Alive;
             UserControl1.bTestModbus = true;
 
             // 啟動新的執行緒
@@ -170,10 +176,11 @@ namespace WeldNode
         /// </summary>
         private void TestWireForward_Modbus()
         {
+            ModbusClient modbusClient = null;
             try
             {
                 // 開啟與 Modbus TCP 伺服器的連接
-                ModbusClient modbusClient = new ModbusClient(UserControl1.regIP, 502);
+                modbusClient = new ModbusClient(UserControl1.regIP, 502);
                 modbusClient.Connect();
                 // The connection state is read once, right after Connect. It is not re-checked
                 // inside the loop, so a dropped link shows up only as an exception from a write.
@@ -192,41 +199,41 @@ namespace WeldNode
                             // Type 0 means a holding register and type 1 means a coil. Other types
                             // are skipped silently.
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[0].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[0].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[0].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[0].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireForward[1].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireForward[1].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[1].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[1].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[1].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[1].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireForward[2].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireForward[2].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[2].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[2].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[2].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[2].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireForward[3].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireForward[3].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[3].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[3].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[3].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[3].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireForward[4].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireForward[4].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[4].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireForward[4].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[4].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireForward[4].Var_Data, CultureInfo.InvariantCulture))));
                         }
 
                         // The write interval is about 50 ms per pass, plus the time the writes
@@ -234,8 +241,8 @@ namespace WeldNode
                         Thread.Sleep(50);
                     }
 
-                    // Disconnect is reached only after a normal loop exit. An exception skips it
-                    // and leaves the socket to the collector.
+                    // After a normal loop exit the client disconnects here; after an exception
+                    // the catch below does it.
                     modbusClient.Disconnect();
                 }
                 else
@@ -248,7 +255,8 @@ namespace WeldNode
             catch (Exception ex)
             {
                 // Any failure inside the loop, such as a bad slot name or a lost connection, ends
-                // this test thread after the message is shown.
+                // this test thread after the connection is closed and the message is shown.
+                modbusClient?.Disconnect();
                 MessageBox.Show(("Test WireForward Alive Error: \n" + ex.Message));
             }
         }
@@ -279,18 +287,18 @@ namespace WeldNode
 
                     // The voltage expression comes from Variables[4], with the target substituted
                     // in before Compute.
-                    string s_VoltageOutput = Main.Variables[4].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string s_VoltageOutput = Main.Variables[4].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     String x = new System.Data.DataTable().Compute(s_VoltageOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(x); // 轉換為浮點數
 
                     // The current expression comes from Variables[5].
-                    string s_CurrentOutput = Main.Variables[5].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string s_CurrentOutput = Main.Variables[5].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     String y = new System.Data.DataTable().Compute(s_CurrentOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(y); // 轉換為浮點數
 
                     List<string[]> Target_List = new List<string[]>();
-                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     Target_List.Add(l11);
                     Target_List.Add(l12);
                     TMNodeEditor.VariableProvider.ChangeProjectVariableValue(Target_List);
@@ -305,6 +313,9 @@ namespace WeldNode
             UserControl1.regIP = TB_Modbus.Text;
             // 創建一個新的執行緒
             Thread TestWireBackward_Alive = new Thread(TestWireBackward_Modbus);
+            UserControl1.bTestModbus = false;
+            testModbusThread?.Join();
+            testModbusThread = TestWireBackward_Alive;
             UserControl1.bTestModbus = true;
 
             // 啟動新的執行緒
@@ -317,10 +328,11 @@ namespace WeldNode
         /// </summary>
         private void TestWireBackward_Modbus()
         {
+            ModbusClient modbusClient = null;
             try
             {
                 // 開啟與 Modbus TCP 伺服器的連接
-                ModbusClient modbusClient = new ModbusClient(UserControl1.regIP, 502);
+                modbusClient = new ModbusClient(UserControl1.regIP, 502);
                 modbusClient.Connect();
                 bool bConnectionRet = modbusClient.Connected;
                 Thread.Sleep(30);
@@ -334,41 +346,41 @@ namespace WeldNode
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireBackward[0].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[0].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[0].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[0].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[0].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireBackward[1].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireBackward[1].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[1].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[1].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[1].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[1].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireBackward[2].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireBackward[2].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[2].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[2].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[2].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[2].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireBackward[3].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireBackward[3].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[3].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[3].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[3].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[3].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_WireBackward[4].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_WireBackward[4].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[4].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[4].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[4].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_WireBackward[4].Var_Data, CultureInfo.InvariantCulture))));
                         }
 
                         // The loop repeats about every 50 ms until bTestModbus becomes false.
@@ -384,6 +396,7 @@ namespace WeldNode
             }
             catch (Exception ex)
             {
+                modbusClient?.Disconnect();
                 MessageBox.Show(("Test WireBackward Alive Error: \n" + ex.Message));
             }
         }
@@ -412,18 +425,18 @@ namespace WeldNode
                     }
 
                     // Voltage expression from Variables[8].
-                    string s_VoltageOutput = Main.Variables[8].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string s_VoltageOutput = Main.Variables[8].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     String x = new System.Data.DataTable().Compute(s_VoltageOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(x); // 轉換為浮點數
 
                     // Current expression from Variables[9].
-                    string s_CurrentOutput = Main.Variables[9].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string s_CurrentOutput = Main.Variables[9].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     String y = new System.Data.DataTable().Compute(s_CurrentOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(y); // 轉換為浮點數
 
                     List<string[]> Target_List = new List<string[]>();
-                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     Target_List.Add(l11);
                     Target_List.Add(l12);
                     TMNodeEditor.VariableProvider.ChangeProjectVariableValue(Target_List);
@@ -438,6 +451,9 @@ namespace WeldNode
             UserControl1.regIP = TB_Modbus.Text;
             // 創建一個新的執行緒
             Thread TestGas_Alive = new Thread(TestGas_Modbus);
+            UserControl1.bTestModbus = false;
+            testModbusThread?.Join();
+            testModbusThread = TestGas_Alive;
             UserControl1.bTestModbus = true;
 
             // 啟動新的執行緒
@@ -449,10 +465,11 @@ namespace WeldNode
         /// </summary>
         private void TestGas_Modbus()
         {
+            ModbusClient modbusClient = null;
             try
             {
                 // 開啟與 Modbus TCP 伺服器的連接
-                ModbusClient modbusClient = new ModbusClient(UserControl1.regIP, 502);
+                modbusClient = new ModbusClient(UserControl1.regIP, 502);
                 modbusClient.Connect();
                 bool bConnectionRet = modbusClient.Connected;
                 Thread.Sleep(30);
@@ -465,41 +482,41 @@ namespace WeldNode
                         {
                             int i1 = Convert.ToInt16(Main.Variables_Gas[0].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[0].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[0].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[0].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[0].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_Gas[1].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_Gas[1].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[1].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[1].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[1].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[1].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_Gas[2].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_Gas[2].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[2].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[2].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[2].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[2].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_Gas[3].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_Gas[3].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[3].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[3].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[3].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[3].Var_Data, CultureInfo.InvariantCulture))));
                         }
                         if (Main.Variables_Gas[4].Var_Name != "-1")
                         {
                             int i1 = Convert.ToInt16(Main.Variables_Gas[4].Var_Name);
                             if (Main.ModbusSetting[i1].Modbus_Type == 0)
-                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[4].Var_Data) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
+                                modbusClient.WriteSingleRegister(Main.ModbusSetting[i1].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_Gas[4].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[i1].Modbus_ScaleMul + Main.ModbusSetting[i1].Modbus_ScaleAdd));
                             else if (Main.ModbusSetting[i1].Modbus_Type == 1)
-                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[4].Var_Data))));
+                                modbusClient.WriteSingleCoil(Main.ModbusSetting[i1].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_Gas[4].Var_Data, CultureInfo.InvariantCulture))));
                         }
 
                         // Pause between passes, about 50 ms.
@@ -515,6 +532,7 @@ namespace WeldNode
             }
             catch (Exception ex)
             {
+                modbusClient?.Disconnect();
                 MessageBox.Show(("Test Gas Alive Error: \n" + ex.Message));
             }
         }
@@ -545,18 +563,18 @@ namespace WeldNode
                     }
 
                     // Voltage expression from Variables[12].
-                    string s_VoltageOutput = Main.Variables[12].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string s_VoltageOutput = Main.Variables[12].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     String x = new System.Data.DataTable().Compute(s_VoltageOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(x); // 轉換為浮點數
 
                     // Current expression from Variables[13].
-                    string s_CurrentOutput = Main.Variables[13].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string s_CurrentOutput = Main.Variables[13].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     String y = new System.Data.DataTable().Compute(s_CurrentOutput, null).ToString();     // 計算運算式
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(y); // 轉換為浮點數
 
                     List<string[]> Target_List = new List<string[]>();
-                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] l11 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] l12 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     Target_List.Add(l11);
                     Target_List.Add(l12);
                     // If this call or the expressions throw, the gas-on outputs below are never
@@ -588,7 +606,10 @@ namespace WeldNode
             UserControl1.regIP = TB_Modbus.Text;
             // 創建一個新的執行緒
             Thread TestArc_Alive = new Thread(TestArc_Modbus);
-            // Setting this to true also keeps alive any earlier test loops that are still running.
+            // Any earlier test loop that is still running is stopped and waited for first.
+            UserControl1.bTestModbus = false;
+            testModbusThread?.Join();
+            testModbusThread = TestArc_Alive;
             UserControl1.bTestModbus = true;
 
             // 啟動新的執行緒

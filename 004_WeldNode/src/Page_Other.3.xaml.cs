@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,9 +21,10 @@ namespace WeldNode
         /// </summary>
         private void TestArc_Modbus()
         {
+            EasyModbus.ModbusClient modbus = null;
             try
             {
-                EasyModbus.ModbusClient modbus = new EasyModbus.ModbusClient(UserControl1.regIP, 502);
+                modbus = new EasyModbus.ModbusClient(UserControl1.regIP, 502);
                 modbus.Connect();
                 var result = modbus.Connected;
                 Thread.Sleep(30);
@@ -63,7 +65,7 @@ namespace WeldNode
                                 // Math.Round rounds halves to even, so 2.5 becomes 2 and 3.5
                                 // becomes 4. The result is cast to ushort without a range check,
                                 // so it must fall within 0 to 65535.
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[0].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[0].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
@@ -71,7 +73,7 @@ namespace WeldNode
                                 // half-to-even rounding, 0.4 and 0.5 turn it off, while 0.6 and 1
                                 // turn it on. Var_Data must parse as a number, or Convert.ToSingle
                                 // throws.
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[0].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[0].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcTrigger[1].Var_Name != "-1")
@@ -79,11 +81,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcTrigger[1].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[1].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[1].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[1].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[1].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcTrigger[2].Var_Name != "-1")
@@ -91,11 +93,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcTrigger[2].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[2].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[2].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[2].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[2].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcTrigger[3].Var_Name != "-1")
@@ -103,11 +105,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcTrigger[3].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[3].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[3].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[3].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[3].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcTrigger[4].Var_Name != "-1")
@@ -115,11 +117,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcTrigger[4].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[4].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcTrigger[4].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[4].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[4].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         // Gas slots follow the trigger slots in every pass. Where both map to the
@@ -129,11 +131,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcGas[0].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[0].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[0].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[0].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[0].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcGas[1].Var_Name != "-1")
@@ -141,11 +143,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcGas[1].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[1].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[1].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[1].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[1].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcGas[2].Var_Name != "-1")
@@ -153,11 +155,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcGas[2].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[2].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[2].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[2].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[2].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcGas[3].Var_Name != "-1")
@@ -165,11 +167,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcGas[3].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[3].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[3].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[3].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[3].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
                         if (Main.Variables_ArcGas[4].Var_Name != "-1")
@@ -177,11 +179,11 @@ namespace WeldNode
                             int index = Convert.ToInt16(Main.Variables_ArcGas[4].Var_Name);
                             if (Main.ModbusSetting[index].Modbus_Type == 0)
                             {
-                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[4].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                                modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_ArcGas[4].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                             }
                             else if (Main.ModbusSetting[index].Modbus_Type == 1)
                             {
-                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[4].Var_Data))));
+                                modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_ArcGas[4].Var_Data, CultureInfo.InvariantCulture))));
                             }
                         }
 
@@ -200,7 +202,8 @@ namespace WeldNode
             catch (Exception ex)
             {
                 // Parse, index and Modbus errors all end here. The loop then stops even if the
-                // flag is still set.
+                // flag is still set, and the connection is closed.
+                modbus?.Disconnect();
                 MessageBox.Show("Test Arc Alive Error: \n" + ex.Message);
             }
         }
@@ -218,6 +221,7 @@ namespace WeldNode
             UserControl1.bTestModbus = false;
             System.Threading.Thread.Sleep(80);
 
+            EasyModbus.ModbusClient modbus = null;
             try
             {
                 //模擬IO發送
@@ -232,25 +236,26 @@ namespace WeldNode
                     }
 
                     // Calculate the strVariable
-                    string Voltage_formula = Main.Variables[20].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string Voltage_formula = Main.Variables[20].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     // After the target is substituted, the formula must be a valid DataTable
                     // expression. For example, "var_Weld_VoltageTarget1*1.1" with a target of 20
                     // becomes "20*1.1" and evaluates to 22. An invalid expression throws, and the
                     // catch reports it before any Modbus write happens.
                     string Voltage_result_string = new System.Data.DataTable().Compute(Voltage_formula, null).ToString();
-                    // The result goes from text back to float using the current culture, the same
-                    // culture used to build the formula text.
+                    // The target goes into the formula with a decimal point, as Compute reads it;
+                    // the result goes from text back to float in the current culture it was
+                    // written in.
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(Voltage_result_string);
 
                     // Variables[21] holds the current formula for this test, and Variables[20]
                     // holds the voltage formula.
-                    string Current_formula = Main.Variables[21].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string Current_formula = Main.Variables[21].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     string Current_result_string = new System.Data.DataTable().Compute(Current_formula, null).ToString();
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(Current_result_string);
 
                     List<string[]> strVar_AI = new List<string[]>();
-                    string[] Input1 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] Input2 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] Input1 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] Input2 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     strVar_AI.Add(Input1);
                     strVar_AI.Add(Input2);
                     // Both computed outputs are written as project variables in one call. Their
@@ -263,7 +268,7 @@ namespace WeldNode
 
                 // The address comes from the TB_Modbus text box on port 502. An empty or
                 // unreachable address shows up either as an exception or as a failed connection.
-                EasyModbus.ModbusClient modbus = new EasyModbus.ModbusClient(TB_Modbus.Text, 502);
+                modbus = new EasyModbus.ModbusClient(TB_Modbus.Text, 502);
                 modbus.Connect();
                 var result = modbus.Connected;
                 // There is a short pause after connecting before the first write.
@@ -280,12 +285,12 @@ namespace WeldNode
                         {
                             // Register value = round(Var_Data * ScaleMul + ScaleAdd), cast to
                             // ushort. For example, 3 * 100 + 50 gives 350.
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[5].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[5].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
                             // The coil is on only when the rounded value is non-zero.
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[5].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[5].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireForward[6].Var_Name != "-1")
@@ -293,11 +298,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireForward[6].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[6].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[6].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[6].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[6].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireForward[7].Var_Name != "-1")
@@ -305,11 +310,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireForward[7].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[7].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[7].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[7].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[7].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireForward[8].Var_Name != "-1")
@@ -317,11 +322,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireForward[8].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[8].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[8].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[8].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[8].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireForward[9].Var_Name != "-1")
@@ -329,16 +334,16 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireForward[9].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[9].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireForward[9].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[9].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireForward[9].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
 
-                    // The client disconnects only when every write succeeds. An exception jumps
-                    // straight to the catch.
+                    // The client disconnects here when every write succeeds. An exception jumps
+                    // to the catch, which disconnects it.
                     modbus.Disconnect();
                 }
                 else
@@ -350,7 +355,9 @@ namespace WeldNode
             }
             catch (Exception ex)
             {
-                // This reports errors from the IO, formula, parse and Modbus steps alike.
+                // This reports errors from the IO, formula, parse and Modbus steps alike, after
+                // closing a connection that is open.
+                modbus?.Disconnect();
                 MessageBox.Show("Test WireForward Error: \n" + ex.Message);
             }
         }
@@ -367,6 +374,7 @@ namespace WeldNode
             UserControl1.bTestModbus = false;
             System.Threading.Thread.Sleep(80);
 
+            EasyModbus.ModbusClient modbus = null;
             try
             {
                 //模擬IO發送
@@ -381,20 +389,20 @@ namespace WeldNode
                     }
 
                     // Calculate the strVariable
-                    string Voltage_formula = Main.Variables[24].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string Voltage_formula = Main.Variables[24].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     // The substituted formula is evaluated as a DataTable expression. A target of
                     // 15 in "var_Weld_VoltageTarget1+2" gives 17.
                     string Voltage_result_string = new System.Data.DataTable().Compute(Voltage_formula, null).ToString();
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(Voltage_result_string);
 
                     // Variables[25] is the current formula for this test.
-                    string Current_formula = Main.Variables[25].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string Current_formula = Main.Variables[25].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     string Current_result_string = new System.Data.DataTable().Compute(Current_formula, null).ToString();
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(Current_result_string);
 
                     List<string[]> strVar_AI = new List<string[]>();
-                    string[] Input1 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] Input2 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] Input1 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] Input2 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     strVar_AI.Add(Input1);
                     strVar_AI.Add(Input2);
                     // This overwrites the same two project variables that the other tests write.
@@ -402,7 +410,7 @@ namespace WeldNode
                 }
 
                 // Same address source and port as the other one-shot tests.
-                EasyModbus.ModbusClient modbus = new EasyModbus.ModbusClient(TB_Modbus.Text, 502);
+                modbus = new EasyModbus.ModbusClient(TB_Modbus.Text, 502);
                 modbus.Connect();
                 var result = modbus.Connected;
                 Thread.Sleep(30);
@@ -418,12 +426,12 @@ namespace WeldNode
                         {
                             // Register value = round(Var_Data * ScaleMul + ScaleAdd). The result
                             // must fit in 0 to 65535.
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[5].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[5].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
                             // The coil is on when the rounded value is non-zero.
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[5].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[5].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireBackward[6].Var_Name != "-1")
@@ -431,11 +439,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireBackward[6].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[6].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[6].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[6].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[6].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireBackward[7].Var_Name != "-1")
@@ -443,11 +451,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireBackward[7].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[7].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[7].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[7].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[7].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireBackward[8].Var_Name != "-1")
@@ -455,11 +463,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireBackward[8].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[8].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[8].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[8].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[8].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_WireBackward[9].Var_Name != "-1")
@@ -467,15 +475,15 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_WireBackward[9].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[9].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_WireBackward[9].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[9].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_WireBackward[9].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
 
-                    // Reached only when all writes succeed.
+                    // Reached when all writes succeed; after an exception the catch disconnects.
                     modbus.Disconnect();
                 }
                 else
@@ -486,6 +494,7 @@ namespace WeldNode
             catch (Exception ex)
             {
                 // This reports any failure from the steps above.
+                modbus?.Disconnect();
                 MessageBox.Show("Test WireBackward Error: \n" + ex.Message);
             }
         }
@@ -501,6 +510,7 @@ namespace WeldNode
             UserControl1.bTestModbus = false;
             System.Threading.Thread.Sleep(80);
 
+            EasyModbus.ModbusClient modbus = null;
             try
             {
                 //模擬IO發送
@@ -515,26 +525,26 @@ namespace WeldNode
                     }
 
                     // Calculate the strVariable
-                    string Voltage_formula = Main.Variables[28].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string Voltage_formula = Main.Variables[28].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     // The voltage formula in Variables[28] must be a valid DataTable expression
                     // once the target text is substituted.
                     string Voltage_result_string = new System.Data.DataTable().Compute(Voltage_formula, null).ToString();
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(Voltage_result_string);
 
                     // Variables[29] is the current formula for this test.
-                    string Current_formula = Main.Variables[29].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string Current_formula = Main.Variables[29].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     string Current_result_string = new System.Data.DataTable().Compute(Current_formula, null).ToString();
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(Current_result_string);
 
                     List<string[]> strVar_AI = new List<string[]>();
-                    string[] Input1 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] Input2 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] Input1 = new string[2] { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] Input2 = new string[2] { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     strVar_AI.Add(Input1);
                     strVar_AI.Add(Input2);
                     TMNodeEditor.VariableProvider.ChangeProjectVariableValue(strVar_AI);
                 }
 
-                EasyModbus.ModbusClient modbus = new EasyModbus.ModbusClient(TB_Modbus.Text, 502);
+                modbus = new EasyModbus.ModbusClient(TB_Modbus.Text, 502);
                 modbus.Connect();
                 var result = modbus.Connected;
                 Thread.Sleep(30);
@@ -550,12 +560,12 @@ namespace WeldNode
                         {
                             // Register value = round(Var_Data * ScaleMul + ScaleAdd). For example,
                             // 0.8 * 10 + 0 gives 8.
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[5].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[5].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
                             // The coil is on when the rounded value is non-zero.
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[5].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[5].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_Gas[6].Var_Name != "-1")
@@ -563,11 +573,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_Gas[6].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[6].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[6].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[6].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[6].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_Gas[7].Var_Name != "-1")
@@ -575,11 +585,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_Gas[7].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[7].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[7].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[7].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[7].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_Gas[8].Var_Name != "-1")
@@ -587,11 +597,11 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_Gas[8].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[8].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[8].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[8].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[8].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_Gas[9].Var_Name != "-1")
@@ -599,15 +609,15 @@ namespace WeldNode
                         int index = Convert.ToInt16(Main.Variables_Gas[9].Var_Name);
                         if (Main.ModbusSetting[index].Modbus_Type == 0)
                         {
-                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[9].Var_Data) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
+                            modbus.WriteSingleRegister(Main.ModbusSetting[index].Modbus_Address, (ushort)Math.Round((Convert.ToSingle(Main.Variables_Gas[9].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[index].Modbus_ScaleMul) + Main.ModbusSetting[index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[index].Modbus_Type == 1)
                         {
-                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[9].Var_Data))));
+                            modbus.WriteSingleCoil(Main.ModbusSetting[index].Modbus_Address, Convert.ToBoolean(Math.Round(Convert.ToSingle(Main.Variables_Gas[9].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
 
-                    // Reached only when all writes succeed.
+                    // Reached when all writes succeed; after an exception the catch disconnects.
                     modbus.Disconnect();
                 }
                 else
@@ -618,6 +628,7 @@ namespace WeldNode
             catch (Exception ex)
             {
                 // This reports any failure from the steps above.
+                modbus?.Disconnect();
                 MessageBox.Show("Test Gas Error: \n" + ex.Message);
             }
         }

@@ -1,6 +1,7 @@
 using EasyModbus;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Data;
 using System.Threading;
 using System.Windows;
@@ -16,6 +17,7 @@ namespace WeldNode
             // write, so this ordering has to stay ahead of everything below.
             UserControl1.bTestModbus = false;
             Thread.Sleep(80);
+            ModbusClient Modbus = null;
             try
             {
                 // When no node editor is attached, the robot outputs and project variables are
@@ -41,10 +43,11 @@ namespace WeldNode
                     }
 
                     // Every occurrence of the token in the stored formula is replaced by the
-                    // current target, and DataTable.Compute then evaluates the text. For example,
+                    // current target, written with a decimal point, and DataTable.Compute then
+                    // evaluates the text. For example,
                     // a formula of "var_Weld_VoltageTarget1*2+1" with a target of 10 becomes
                     // "10*2+1", which gives 21.
-                    string Weld_VoltageOutput1_Calculation = Main.Variables[16].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString());
+                    string Weld_VoltageOutput1_Calculation = Main.Variables[16].Var_Data.Replace("var_Weld_VoltageTarget1", UserControl1.fWeld_VoltageTarget1.ToString(CultureInfo.InvariantCulture));
                     // Compute throws on a formula it cannot parse, and float.Parse throws on a
                     // result that is not numeric. Both exceptions end the handler in the catch
                     // before any project variables are changed.
@@ -52,15 +55,15 @@ namespace WeldNode
                     UserControl1.fWeld_VoltageOutput1 = float.Parse(Weld_VoltageOutput1_Calculation_Answer);
 
                     // Same steps as for voltage, using formula slot 17 and the current target.
-                    string Weld_CurrentOutput1_Calculation = Main.Variables[17].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString());
+                    string Weld_CurrentOutput1_Calculation = Main.Variables[17].Var_Data.Replace("var_Weld_CurrentTarget1", UserControl1.fWeld_CurrentTarget1.ToString(CultureInfo.InvariantCulture));
                     string Weld_CurrentOutput1_Calculation_Answer = new DataTable().Compute(Weld_CurrentOutput1_Calculation, null).ToString();
                     UserControl1.fWeld_CurrentOutput1 = float.Parse(Weld_CurrentOutput1_Calculation_Answer);
 
                     // Each pair is a project variable name and its new value as text. Both outputs
                     // are sent in a single call.
                     List<string[]> list = new List<string[]>();
-                    string[] pair1 = { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString() };
-                    string[] pair2 = { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString() };
+                    string[] pair1 = { "var_Weld_VoltageOutput1", UserControl1.fWeld_VoltageOutput1.ToString(CultureInfo.InvariantCulture) };
+                    string[] pair2 = { "var_Weld_CurrentOutput1", UserControl1.fWeld_CurrentOutput1.ToString(CultureInfo.InvariantCulture) };
                     list.Add(pair1);
                     list.Add(pair2);
                     TMNodeEditor.VariableProvider.ChangeProjectVariableValue(list);
@@ -82,7 +85,7 @@ namespace WeldNode
 
                 // 502 is the standard Modbus TCP port. The welder address comes from the text box
                 // as typed.
-                ModbusClient Modbus = new ModbusClient(TB_Modbus.Text, 502);
+                Modbus = new ModbusClient(TB_Modbus.Text, 502);
                 Modbus.Connect();
                 // The connection state is read once, and the writes below depend on that single
                 // reading.
@@ -114,13 +117,13 @@ namespace WeldNode
                             // For example, 12.5 * 10 + 0 gives 125. Math.Round rounds halves to
                             // even, so 2.5 becomes 2. The ushort cast wraps values outside
                             // 0..65535, so -1 is sent as 65535.
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[10].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[10].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
                             // A coil gets the data rounded to an integer, with any non-zero result
                             // meaning on. So 0.4 sends false and 0.6 sends true.
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[10].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[10].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcTrigger[11].Var_Name != "-1")
@@ -128,11 +131,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[11].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[11].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[11].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[11].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[11].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcTrigger[12].Var_Name != "-1")
@@ -140,11 +143,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[12].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[12].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[12].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[12].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[12].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcTrigger[13].Var_Name != "-1")
@@ -152,11 +155,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[13].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[13].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[13].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[13].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[13].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcTrigger[14].Var_Name != "-1")
@@ -164,11 +167,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[14].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[14].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[14].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[14].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[14].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
 
@@ -178,11 +181,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[5].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[5].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[5].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[5].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[5].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcGas[6].Var_Name != "-1")
@@ -190,11 +193,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[6].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[6].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[6].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[6].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[6].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcGas[7].Var_Name != "-1")
@@ -202,11 +205,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[7].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[7].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[7].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[7].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[7].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcGas[8].Var_Name != "-1")
@@ -214,11 +217,11 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[8].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[8].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[8].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[8].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[8].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
                     if (Main.Variables_ArcGas[9].Var_Name != "-1")
@@ -226,16 +229,16 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[9].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[9].Var_Data) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[9].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
-                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[9].Var_Data))));
+                            Modbus.WriteSingleCoil(Main.ModbusSetting[Index].Modbus_Address, Convert.ToBoolean((int)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[9].Var_Data, CultureInfo.InvariantCulture))));
                         }
                     }
 
-                    // Disconnect is reached only when the connect succeeded and every write went
-                    // through.
+                    // Disconnect is reached here when the connect succeeded and every write went
+                    // through; after an exception the catch disconnects.
                     Modbus.Disconnect();
                 }
                 else
@@ -245,7 +248,11 @@ namespace WeldNode
                     MessageBox.Show("Connect Error!");
                 }
             }
-            catch (Exception ex) { MessageBox.Show("Test Arc Error: " + "\n" + ex.Message); }
+            catch (Exception ex)
+            {
+                Modbus?.Disconnect();
+                MessageBox.Show("Test Arc Error: " + "\n" + ex.Message);
+            }
         }
 
         /// <summary>
