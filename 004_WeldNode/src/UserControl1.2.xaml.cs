@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Policy;
 using System.Windows;
@@ -19,11 +20,22 @@ namespace WeldNode
         #region GeneratedProgram
         /// <summary>
         /// Writes the node's script, one line at a time: laser tracking when that mode is checked
-        /// on the settings page, path mode otherwise.
+        /// on the settings page, path mode otherwise. Numbers are written with a decimal point and
+        /// read from settings text that way, whatever the system culture.
         /// </summary>
         public void InscribeScript(ScriptWriteProvider scriptWriteProvider)
         {
-            List<string> lines = page_Other.radbtnTrackingMode.IsChecked == true ? ScriptCommand_LT() : ScriptCommand_Path();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            List<string> lines;
+            try
+            {
+                lines = page_Other.radbtnTrackingMode.IsChecked == true ? ScriptCommand_LT() : ScriptCommand_Path();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             foreach (string line in lines)
             {
                 scriptWriteProvider.AppendLine(line);
@@ -189,8 +201,8 @@ namespace WeldNode
         {
             // Builds the full robot script as a list of lines, one block per configured weld, and
             // also writes it to a file. Any exception while building is shown in a message box and
-            // the lines gathered so far are still saved and returned. So a failure leaves a
-            // truncated script rather than none.
+            // the lines gathered so far are dropped, so a failure leaves no script rather than a
+            // truncated one.
             List<string> strList = new List<string>();
             try
             {
@@ -206,8 +218,8 @@ namespace WeldNode
                 // Each of these strings opens a script array literal. Per-weld values are appended
                 // flat, so weld N's data sits at a fixed stride: 3 for recipe, 4 for weave, 1 for
                 // LT and direction, and 6 for each pose. The script slices them back out with
-                // Array_SubElements, so these strides must match the (loop_w - 1) * stride offsets
-                // emitted further down.
+                // Array_SubElements (start index, count), so these strides must match the
+                // (loop_w - 1) * stride offsets and the counts emitted further down.
                 string str_tool = string.Format("var_Tool_Name = \"{0}\"", FrameSetting[1]);
                 string str_wd = "var_WD_WeldNode = {";
                 string str_wp = "var_WP_WeldNode = {";
@@ -221,8 +233,7 @@ namespace WeldNode
                 string str_exi = "var_Exit_WeldNode = {";
                 string str_dir = "var_Direction_WeldNode = {";
                 int table_index = 1;
-                // If LTWelds is empty, the loop never runs and no array gets its closing brace.
-                // The emitted literals would stay unterminated, for example "var_WD_WeldNode = {".
+                // Every array is closed after the loop, so an empty LTWelds gives "{}".
                 foreach (LTrackingWeld item in LTWelds)
                 {
                     // The indices stored on the weld item select entries in the device, weave,
@@ -245,9 +256,8 @@ namespace WeldNode
                     // cases 1..4. For example, a stored 0 becomes case 1, which selects the min
                     // feature.
                     str_lt = str_lt + (l.LT_CT + 1).ToString();
-                    // Each pose is six numbers in the order x, y, z, rx, ry, rz. ToString uses the
-                    // current culture, so a culture with a comma decimal separator would merge or
-                    // split the list entries.
+                    // Each pose is six numbers in the order x, y, z, rx, ry, rz. InscribeScript
+                    // sets the invariant culture, so no comma decimal separator splits an entry.
                     str_tref = str_tref + item.TRefCoord[0].ToString() + "," + item.TRefCoord[1].ToString() + "," + item.TRefCoord[2].ToString() + "," + item.TRefCoord[3].ToString() + "," + item.TRefCoord[4].ToString() + "," + item.TRefCoord[5].ToString();
                     str_ent = str_ent + item.EntryCoord[0].ToString() + "," + item.EntryCoord[1].ToString() + "," + item.EntryCoord[2].ToString() + "," + item.EntryCoord[3].ToString() + "," + item.EntryCoord[4].ToString() + "," + item.EntryCoord[5].ToString();
                     str_sta = str_sta + item.StartCoord[0].ToString() + "," + item.StartCoord[1].ToString() + "," + item.StartCoord[2].ToString() + "," + item.StartCoord[3].ToString() + "," + item.StartCoord[4].ToString() + "," + item.StartCoord[5].ToString();
@@ -282,23 +292,9 @@ namespace WeldNode
                         }
                     }
 
-                    // On the last weld every array is closed. Otherwise a separator is appended so
-                    // that the next weld's values follow directly.
-                    if (table_index == LTWelds.Count)
-                    {
-                        str_wd = str_wd + "}";
-                        str_wp = str_wp + "}";
-                        str_ml = str_ml + "}";
-                        str_mlc = str_mlc + "}";
-                        str_lt = str_lt + "}";
-                        str_tref = str_tref + "}";
-                        str_ent = str_ent + "}";
-                        str_sta = str_sta + "}";
-                        str_end = str_end + "}";
-                        str_exi = str_exi + "}";
-                        str_dir = str_dir + "}";
-                    }
-                    else
+                    // Before every weld but the last a separator is appended so that the next
+                    // weld's values follow directly.
+                    if (table_index != LTWelds.Count)
                     {
                         str_wd = str_wd + ",";
                         str_wp = str_wp + ",";
@@ -310,9 +306,8 @@ namespace WeldNode
                         str_end = str_end + ",";
                         str_exi = str_exi + ",";
                         str_dir = str_dir + ",";
-                        // The ML separator depends on this weld's own layers only. If a later weld
-                        // has no enabled layers, the trailing comma added here can come right
-                        // before the closing brace.
+                        // The ML separator depends on this weld's own layers only. If no later
+                        // weld has enabled layers, the comma added here is trimmed at the close.
                         if (filteredList.Any())
                         {
                             str_ml = str_ml + ",";
@@ -320,6 +315,17 @@ namespace WeldNode
                     }
                     table_index++;
                 }
+                str_wd = str_wd + "}";
+                str_wp = str_wp + "}";
+                str_ml = str_ml.TrimEnd(',') + "}";
+                str_mlc = str_mlc + "}";
+                str_lt = str_lt + "}";
+                str_tref = str_tref + "}";
+                str_ent = str_ent + "}";
+                str_sta = str_sta + "}";
+                str_end = str_end + "}";
+                str_exi = str_exi + "}";
+                str_dir = str_dir + "}";
                 strList.Add(str_tool);
                 strList.Add(str_wd);
                 strList.Add(str_wp);
@@ -349,18 +355,18 @@ namespace WeldNode
                 strList.Add("//loop\r\nfor (int loop_w = 1; loop_w <= var_W; loop_w++)\r\n{\r\n");
                 strList.Add("int CheckCount = 0\n");
                 strList.Add("bool CheckOK = true\n");
-                strList.Add("var_Recipe = Array_SubElements(var_WD_WeldNode, ((loop_w - 1) * 3) , ((loop_w - 1) * 3) + 3)");
-                strList.Add("var_Weave = Array_SubElements(var_WP_WeldNode, ((loop_w - 1) * 4) , ((loop_w - 1) * 4) + 4)");
+                strList.Add("var_Recipe = Array_SubElements(var_WD_WeldNode, ((loop_w - 1) * 3) , 3)");
+                strList.Add("var_Weave = Array_SubElements(var_WP_WeldNode, ((loop_w - 1) * 4) , 4)");
                 // The multilayer slice is always taken from index 0 and then removed. The next
                 // iteration therefore finds its own layers at the front. If an iteration is
                 // skipped, the welds that follow would get the wrong layers.
                 strList.Add("var_Multilayer = Array_SubElements(var_ML_WeldNode, 0, 5 * var_ML_WeldNode_count[(loop_w - 1) ])");
                 strList.Add("var_ML_WeldNode = Array_Remove(var_ML_WeldNode, 0, 5 * var_ML_WeldNode_count[loop_w - 1])");
-                strList.Add("Point[\"tref_point\"].Value = Array_SubElements(var_TRef_WeldNode, ((loop_w - 1) * 6) , ((loop_w - 1) * 6) + 6)");
-                strList.Add("Point[\"entry_point\"].Value = Array_SubElements(var_Entry_WeldNode, ((loop_w - 1) * 6) , ((loop_w - 1) * 6) + 6)");
-                strList.Add("Point[\"start_point\"].Value = Array_SubElements(var_Start_WeldNode, ((loop_w - 1) * 6) , ((loop_w - 1) * 6) + 6)");
-                strList.Add("Point[\"end_point\"].Value = Array_SubElements(var_End_WeldNode, ((loop_w - 1) * 6) , ((loop_w - 1) * 6) + 6)");
-                strList.Add("Point[\"exit_point\"].Value = Array_SubElements(var_Exit_WeldNode, ((loop_w - 1) * 6) , ((loop_w - 1) * 6) + 6)");
+                strList.Add("Point[\"tref_point\"].Value = Array_SubElements(var_TRef_WeldNode, ((loop_w - 1) * 6) , 6)");
+                strList.Add("Point[\"entry_point\"].Value = Array_SubElements(var_Entry_WeldNode, ((loop_w - 1) * 6) , 6)");
+                strList.Add("Point[\"start_point\"].Value = Array_SubElements(var_Start_WeldNode, ((loop_w - 1) * 6) , 6)");
+                strList.Add("Point[\"end_point\"].Value = Array_SubElements(var_End_WeldNode, ((loop_w - 1) * 6) , 6)");
+                strList.Add("Point[\"exit_point\"].Value = Array_SubElements(var_Exit_WeldNode, ((loop_w - 1) * 6) , 6)");
                 strList.Add("");
 
                 // Direction 0 means go ahead and 1 means go back. Any other value leaves both
@@ -414,13 +420,24 @@ namespace WeldNode
                 strList.Add("//Log");
                 strList.Add("var_log_filename = \"LaserTracking_\" + GetNow(\"yyyyMMdd\") + \".txt\"");
                 strList.Add("");
-                // Only iterations after the first, with an existing log, reset the tracking state
-                // left by the previous weld. The buffer, tracking point and accumulated point
-                // string would otherwise carry over.
+                // Iterations after the first, with an existing log, add to it; otherwise a new log
+                // is started, as when the date has changed between welds.
                 strList.Add("if (File_Exists(var_log_filename) && loop_w > 1)");
                 strList.Add("{");
                 strList.Add("//W_2, 3, ...");
                 strList.Add("File_WriteLine(var_log_filename, \"W_\" + GetString(loop_w) , 1) //Laser_Tracking_xxxxxxxx.txt --> project log");
+                strList.Add("}");
+                strList.Add("else");
+                strList.Add("{");
+                strList.Add("//W_1");
+                strList.Add("File_WriteLine(var_log_filename, \"start\") //Laser_Tracking_xxxxxxxx.txt --> project log");
+                strList.Add("File_WriteLine(var_log_filename, \"W_\" + GetString(loop_w) , 1)");
+                strList.Add("}");
+                // Every iteration after the first resets the tracking state left by the previous
+                // weld, whether or not its log exists. The buffer, tracking point and accumulated
+                // point string would otherwise carry over.
+                strList.Add("if (loop_w > 1)");
+                strList.Add("{");
                 strList.Add("//variable reset");
                 strList.Add("var_move_to_firstpoint_done = false");
                 strList.Add("var_finish_tracking = false");
@@ -428,12 +445,6 @@ namespace WeldNode
                 strList.Add("var_point_buffer = {0}");
                 strList.Add("var_tracking_point = {0, 0, 0, 0, 0, 0}");
                 strList.Add("var_ss = \"\"");
-                strList.Add("}");
-                strList.Add("else");
-                strList.Add("{");
-                strList.Add("//W_1");
-                strList.Add("File_WriteLine(var_log_filename, \"start\") //Laser_Tracking_xxxxxxxx.txt --> project log");
-                strList.Add("File_WriteLine(var_log_filename, \"W_\" + GetString(loop_w) , 1)");
                 strList.Add("}");
                 // This starts this weld's section in the tracking-point file. The spline step
                 // later reads that file back.
@@ -1693,10 +1704,11 @@ namespace WeldNode
             catch (Exception E)
             {
                 MessageBox.Show("ScriptCommand Error: \n" + E.Message);
+                strList.Clear();
             }
             // The script is saved to a fixed relative path one level up from the working
-            // directory. This happens even when building failed, and an I/O error here is not
-            // caught.
+            // directory. After a failed build the saved and returned script is empty, and an I/O
+            // error here is not caught.
             File.WriteAllLines("..\\SavedLists.txt", strList);
             return strList;
         }
