@@ -64,7 +64,8 @@ namespace WeldNode
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        // The file load (Page_Other.5) replaces these collections, so each setter tells the views.
+        // The file load (Page_Other.FilesAndDevice.cs) replaces these collections, so each setter
+        // tells the views.
         private ObservableCollection<WD> _WeldDevice;
         public ObservableCollection<WD> WeldDevice { get { return _WeldDevice; } set { _WeldDevice = value; OnPropertyChanged(); } }
         private ObservableCollection<WP> _WeaveProgram;
@@ -229,7 +230,7 @@ namespace WeldNode
             Variables_Gas = NewVars(10);
             Variables_ArcGas = NewVars(10);
 
-            // Same order as the file load and upload in Page_Other.5.
+            // Same order as the file load and upload in Page_Other.FilesAndDevice.cs.
             IO_WireForward = NewIOs();
             IO_WireBackward = NewIOs();
             IO_Gas = NewIOs();
