@@ -117,7 +117,7 @@ namespace WeldNode
                             // For example, 12.5 * 10 + 0 gives 125. Math.Round rounds halves to
                             // even, so 2.5 becomes 2. The ushort cast wraps values outside
                             // 0..65535, so -1 is sent as 65535.
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[10].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[10].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -131,7 +131,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[11].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[11].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[11].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -143,7 +143,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[12].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[12].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[12].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -155,7 +155,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[13].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[13].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[13].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -167,7 +167,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcTrigger[14].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[14].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcTrigger[14].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -181,7 +181,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[5].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[5].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[5].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -193,7 +193,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[6].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[6].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[6].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -205,7 +205,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[7].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[7].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[7].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -217,7 +217,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[8].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[8].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[8].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {
@@ -229,7 +229,7 @@ namespace WeldNode
                         int Index = Convert.ToInt16(Main.Variables_ArcGas[9].Var_Name);
                         if (Main.ModbusSetting[Index].Modbus_Type == 0)
                         {
-                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (int)(ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[9].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
+                            Modbus.WriteSingleRegister(Main.ModbusSetting[Index].Modbus_Address, (ushort)Math.Round(Convert.ToSingle(Main.Variables_ArcGas[9].Var_Data, CultureInfo.InvariantCulture) * Main.ModbusSetting[Index].Modbus_ScaleMul + Main.ModbusSetting[Index].Modbus_ScaleAdd));
                         }
                         else if (Main.ModbusSetting[Index].Modbus_Type == 1)
                         {

@@ -197,7 +197,7 @@ namespace WeldNode
                     // This changes the robot's current base as well as the displayed name.
                     UserControl1.FrameSetting[0] = Main.CBase[CB_Base.SelectedIndex].Base_Name;
                     Main.TB_Base.Text = UserControl1.FrameSetting[0];
-                    uint err = TMNodeEditor.RobotStatusProvider.SetCurrentBase(UserControl1.FrameSetting[0]);
+                    TMNodeEditor.RobotStatusProvider.SetCurrentBase(UserControl1.FrameSetting[0]);
                 }
             }
             catch {
@@ -211,7 +211,7 @@ namespace WeldNode
                 {
                     UserControl1.FrameSetting[1] = Main.CTcp[CB_Tcp.SelectedIndex].Tcp_Name;
                     Main.TB_TCP.Text = UserControl1.FrameSetting[1];
-                    uint err = TMNodeEditor.RobotStatusProvider.SetCurrentTcp(UserControl1.FrameSetting[1]);
+                    TMNodeEditor.RobotStatusProvider.SetCurrentTcp(UserControl1.FrameSetting[1]);
                 }
             }
             catch {

@@ -298,12 +298,11 @@ namespace WeldNode
                 Brush brush1 = new SolidColorBrush(Color.FromRgb(50, 35, 38));
                 if (sender.Name == "tbWeaveStep")
                 {
-                    float speedTestNumber = float.Parse(sender.Text);
                     switch (unit_mode)
                     {
                         case 0:
                         case 1:
-                            if (speedTestNumber < 3)
+                            if (floatResult < 3)
                             {
                                 sender.Foreground = Brushes.Red;
                             }
@@ -312,7 +311,7 @@ namespace WeldNode
                             break;
                         case 2:
                         case 3:
-                            if (speedTestNumber < 0.12f)
+                            if (floatResult < 0.12f)
                             {
                                 sender.Foreground = Brushes.Red;
                             }
