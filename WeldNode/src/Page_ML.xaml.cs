@@ -653,15 +653,15 @@ namespace WeldNode
         {
             switch (_unitMode)
             {
-                case 0:
-                case 1:
+                case (int)UserControl1.UNIT_MODE.Metric:
+                case (int)UserControl1.UNIT_MODE.Metric2:
                     tbkMultilayerX.Text = "X\n(mm)";
                     tbkMultilayerZ.Text = "Z\n(mm)";
                     tbkMLIX.Text = "X\n(mm)";
                     tbkMLIZ.Text = "Z\n(mm)";
                     break;
-                case 2:
-                case 3:
+                case (int)UserControl1.UNIT_MODE.Imperial:
+                case (int)UserControl1.UNIT_MODE.Imperial2:
                     tbkMultilayerX.Text = "X\n(in)";
                     tbkMultilayerZ.Text = "Z\n(in)";
                     tbkMLIX.Text = "X\n(in)";

@@ -124,14 +124,14 @@ namespace WeldNode
         }
 
         //選單位,0:mm/sec;1:cm/min;2:inch/sec;3:inch/min
-        private void radbtnMetric_mmSec_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = 0;
+        private void radbtnMetric_mmSec_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = (int)UserControl1.UNIT_MODE.Metric;
         /// <summary>
         /// Unit codes are 0 mm/sec, 1 cm/min, 2 inch/sec and 3 inch/min. Whatever reads unit_mode
         /// depends on these numbers.
         /// </summary>
-        private void radbtnMetric_cmMin_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = 1;
-        private void radbtnImperial_inSec_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = 2;
-        private void radbtnImperial_inMin_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = 3;
+        private void radbtnMetric_cmMin_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = (int)UserControl1.UNIT_MODE.Metric2;
+        private void radbtnImperial_inSec_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = (int)UserControl1.UNIT_MODE.Imperial;
+        private void radbtnImperial_inMin_Checked(object sender, RoutedEventArgs e) => UserControl1.unit_mode = (int)UserControl1.UNIT_MODE.Imperial2;
 
         //切換語系
         private void cbLanguage_SelectionChanged(object sender, SelectionChangedEventArgs e)

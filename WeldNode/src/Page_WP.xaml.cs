@@ -85,25 +85,25 @@ namespace WeldNode
             Regex regex = new Regex(@"");
             if (textBox.Name == "tbWeaveWidth")
             {
-                if (unit_mode == 0 || unit_mode == 1)
+                if (unit_mode == (int)UNIT_MODE.Metric || unit_mode == (int)UNIT_MODE.Metric2)
                 {
                     // Accepts empty text, a lone 0 or a number with no leading zero, and at most
                     // one decimal digit. For example, "12.5" and "0." pass, while "012" and "1.25"
                     // are blocked.
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?)?)?$");
                 }
-                else if (unit_mode == 2 || unit_mode == 3)
+                else if (unit_mode == (int)UNIT_MODE.Imperial || unit_mode == (int)UNIT_MODE.Imperial2)
                 {
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?)?)?$");
                 }
             }
             else if (textBox.Name == "tbWeaveStep")
             {
-                if (unit_mode == 0 || unit_mode == 1)
+                if (unit_mode == (int)UNIT_MODE.Metric || unit_mode == (int)UNIT_MODE.Metric2)
                 {
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?)?)?$");
                 }
-                else if (unit_mode == 2 || unit_mode == 3)
+                else if (unit_mode == (int)UNIT_MODE.Imperial || unit_mode == (int)UNIT_MODE.Imperial2)
                 {
                     // Step in inches allows two decimals so that the 0.12 minimum can be typed.
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?[0-9]?)?)?$");
@@ -134,22 +134,22 @@ namespace WeldNode
             Regex regex = new Regex(@"");
             if (textBox.Name == "tbWeaveWidth")
             {
-                if (unit_mode == 0 || unit_mode == 1)
+                if (unit_mode == (int)UNIT_MODE.Metric || unit_mode == (int)UNIT_MODE.Metric2)
                 {
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?)?)?$");
                 }
-                else if (unit_mode == 2 || unit_mode == 3)
+                else if (unit_mode == (int)UNIT_MODE.Imperial || unit_mode == (int)UNIT_MODE.Imperial2)
                 {
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?)?)?$");
                 }
             }
             else if (textBox.Name == "tbWeaveStep")
             {
-                if (unit_mode == 0 || unit_mode == 1)
+                if (unit_mode == (int)UNIT_MODE.Metric || unit_mode == (int)UNIT_MODE.Metric2)
                 {
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?)?)?$");
                 }
-                else if (unit_mode == 2 || unit_mode == 3)
+                else if (unit_mode == (int)UNIT_MODE.Imperial || unit_mode == (int)UNIT_MODE.Imperial2)
                 {
                     regex = new Regex(@"^((([1-9]+\d*)|(0?))(\.[0-9]?[0-9]?)?)?$");
                 }
@@ -186,8 +186,8 @@ namespace WeldNode
             {
                 switch (mode_pre)
                 {
-                    case 0:
-                    case 1:
+                    case (int)UNIT_MODE.Metric:
+                    case (int)UNIT_MODE.Metric2:
                         regWP.Clear();
                         for (int i = 0; i < Main.WeaveProgram.Count; i++)
                         {
@@ -198,8 +198,8 @@ namespace WeldNode
                             regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
                         }
                         break;
-                    case 2:
-                    case 3:
+                    case (int)UNIT_MODE.Imperial:
+                    case (int)UNIT_MODE.Imperial2:
                         regWP.Clear();
                         for (int i = 0; i < Main.WeaveProgram.Count; i++)
                         {
@@ -223,8 +223,8 @@ namespace WeldNode
             {
                 switch (mode_cur)
                 {
-                    case 0:
-                        if (mode_pre == 1)
+                    case (int)UNIT_MODE.Metric:
+                        if (mode_pre == (int)UNIT_MODE.Metric2)
                         {
                             regWP.Clear();
                             for (int i = 0; i < Main.WeaveProgram.Count; i++)
@@ -232,25 +232,7 @@ namespace WeldNode
                                 regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
                             }
                         }
-                        else if (mode_pre == 2 || mode_pre == 3)
-                        {
-                            regWP.Clear();
-                            for (int i = 0; i < Main.WeaveProgram.Count; i++)
-                            {
-                                regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
-                            }
-                        }
-                        break;
-                    case 1:
-                        if (mode_pre == 0)
-                        {
-                            regWP.Clear();
-                            for (int i = 0; i < Main.WeaveProgram.Count; i++)
-                            {
-                                regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
-                            }
-                        }
-                        else if (mode_pre == 2 || mode_pre == 3)
+                        else if (mode_pre == (int)UNIT_MODE.Imperial || mode_pre == (int)UNIT_MODE.Imperial2)
                         {
                             regWP.Clear();
                             for (int i = 0; i < Main.WeaveProgram.Count; i++)
@@ -259,9 +241,8 @@ namespace WeldNode
                             }
                         }
                         break;
-                    case 2:
-                    case 3:
-                        if (mode_pre == 0)
+                    case (int)UNIT_MODE.Metric2:
+                        if (mode_pre == (int)UNIT_MODE.Metric)
                         {
                             regWP.Clear();
                             for (int i = 0; i < Main.WeaveProgram.Count; i++)
@@ -269,7 +250,26 @@ namespace WeldNode
                                 regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
                             }
                         }
-                        else if (mode_pre == 1)
+                        else if (mode_pre == (int)UNIT_MODE.Imperial || mode_pre == (int)UNIT_MODE.Imperial2)
+                        {
+                            regWP.Clear();
+                            for (int i = 0; i < Main.WeaveProgram.Count; i++)
+                            {
+                                regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
+                            }
+                        }
+                        break;
+                    case (int)UNIT_MODE.Imperial:
+                    case (int)UNIT_MODE.Imperial2:
+                        if (mode_pre == (int)UNIT_MODE.Metric)
+                        {
+                            regWP.Clear();
+                            for (int i = 0; i < Main.WeaveProgram.Count; i++)
+                            {
+                                regWP.Add(new WP(Main.WeaveProgram[i].WP_Num, Main.WeaveProgram[i].WP_Title, Main.WeaveProgram[i].WP_Width, Main.WeaveProgram[i].WP_Step, Main.WeaveProgram[i].WP_DMode, Main.WeaveProgram[i].WP_WTimeL, Main.WeaveProgram[i].WP_WTimeR, false));
+                            }
+                        }
+                        else if (mode_pre == (int)UNIT_MODE.Metric2)
                         {
                             regWP.Clear();
                             for (int i = 0; i < Main.WeaveProgram.Count; i++)
@@ -300,8 +300,8 @@ namespace WeldNode
                 {
                     switch (unit_mode)
                     {
-                        case 0:
-                        case 1:
+                        case (int)UNIT_MODE.Metric:
+                        case (int)UNIT_MODE.Metric2:
                             if (floatResult < 3)
                             {
                                 sender.Foreground = Brushes.Red;
@@ -309,8 +309,8 @@ namespace WeldNode
                             else
                                 sender.Foreground = brush1;
                             break;
-                        case 2:
-                        case 3:
+                        case (int)UNIT_MODE.Imperial:
+                        case (int)UNIT_MODE.Imperial2:
                             if (floatResult < 0.12f)
                             {
                                 sender.Foreground = Brushes.Red;
@@ -426,25 +426,25 @@ namespace WeldNode
 
             switch (unit_mode)
             {
-                case 0:
+                case (int)UNIT_MODE.Metric:
                     tbkWeaveWidth.Text = string.Format("{0}\n(mm)", width);
                     tbkWeaveStep.Text = string.Format("{0}\n(mm)", step);
                     tbWeaveWTL.Text = string.Format("{0}\n(s)", left);
                     tbWeaveWTR.Text = string.Format("{0}\n(s)", right);
                     break;
-                case 1:
+                case (int)UNIT_MODE.Metric2:
                     tbkWeaveWidth.Text = string.Format("{0}\n(mm)", width);
                     tbkWeaveStep.Text = string.Format("{0}\n(mm)", step);
                     tbWeaveWTL.Text = string.Format("{0}\n(s)", left);
                     tbWeaveWTR.Text = string.Format("{0}\n(s)", right);
                     break;
-                case 2:
+                case (int)UNIT_MODE.Imperial:
                     tbkWeaveWidth.Text = string.Format("{0}\n(in)", width);
                     tbkWeaveStep.Text = string.Format("{0}\n(in)", step);
                     tbWeaveWTL.Text = string.Format("{0}\n(s)", left);
                     tbWeaveWTR.Text = string.Format("{0}\n(s)", right);
                     break;
-                case 3:
+                case (int)UNIT_MODE.Imperial2:
                     tbkWeaveWidth.Text = string.Format("{0}\n(in)", width);
                     tbkWeaveStep.Text = string.Format("{0}\n(in)", step);
                     tbWeaveWTL.Text = string.Format("{0}\n(s)", left);

@@ -20,7 +20,7 @@ namespace WeldNode
         /// <summary>
         /// 0 mm/s, 1 cm/min, 2 in/s, 3 in/min.
         /// </summary>
-        public static int? unit_mode = 0;
+        public static int? unit_mode = (int)UNIT_MODE.Metric;
         public static int? pre_unit_mode;
         /// <summary>
         /// [0] the current base name, [1] the current TCP name.

@@ -75,7 +75,7 @@ namespace WeldNode
                     // the seam builders convert them.
                     double[] ml = MLArray;
                     float width = WeaveProgram[first.WP].WP_Width;
-                    if (unit_mode == 2 || unit_mode == 3)
+                    if (unit_mode == (int)UNIT_MODE.Imperial || unit_mode == (int)UNIT_MODE.Imperial2)
                     {
                         ml = new double[] { MLArray[0] * 25.4, MLArray[1] * 25.4, MLArray[2], MLArray[3], MLArray[4] };
                         width = (float)Math.Round(width * 25.4, 1);

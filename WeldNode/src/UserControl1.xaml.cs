@@ -160,7 +160,7 @@ namespace WeldNode
                     
                     // Modes 0 and 1 keep the sizes as they are. Mode 1 only rescales speed, by
                     // /60·10: 600 becomes 100.
-                    if (unit_mode == 0)
+                    if (unit_mode == (int)UNIT_MODE.Metric)
                     {
                         WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed, 0);
                         WP_Width = WeaveProgram[wpindex].WP_Width;
@@ -172,7 +172,7 @@ namespace WeldNode
                         MLArray1[3] = MLArray[3];
                         MLArray1[4] = MLArray[4];
                     }
-                    else if (unit_mode == 1)
+                    else if (unit_mode == (int)UNIT_MODE.Metric2)
                     {
                         WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed / 60 * 10, 0);
                         WP_Width = WeaveProgram[wpindex].WP_Width;
@@ -184,7 +184,7 @@ namespace WeldNode
                         MLArray1[3] = MLArray[3];
                         MLArray1[4] = MLArray[4];
                     }
-                    else if (unit_mode == 2)
+                    else if (unit_mode == (int)UNIT_MODE.Imperial)
                     {
                         // Mode 2 scales speed, weave sizes and layer offsets X and Z by 25.4 (inch
                         // to millimetre): speed 10 becomes 254 and width 0.1 becomes 2.5. Sizes are
@@ -199,7 +199,7 @@ namespace WeldNode
                         MLArray1[3] = MLArray[3];
                         MLArray1[4] = MLArray[4];
                     }
-                    else if (unit_mode == 3)
+                    else if (unit_mode == (int)UNIT_MODE.Imperial2)
                     {
                         // Mode 3 is mode 2 plus a per-minute to per-second change: 60 becomes
                         // 60·25.4/60 = 25.4, rounded to 25.
@@ -338,19 +338,19 @@ namespace WeldNode
             }
             try
             {
-                if (unit_mode == 0)
+                if (unit_mode == (int)UNIT_MODE.Metric)
                 {
                     WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed, 0);
                     WP_Width = WeaveProgram[wpindex].WP_Width;
                     WP_Step = WeaveProgram[wpindex].WP_Step;
                 }
-                else if (unit_mode == 1)
+                else if (unit_mode == (int)UNIT_MODE.Metric2)
                 {
                     WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed / 60 * 10, 0);
                     WP_Width = WeaveProgram[wpindex].WP_Width;
                     WP_Step = WeaveProgram[wpindex].WP_Step;
                 }
-                else if (unit_mode == 2)
+                else if (unit_mode == (int)UNIT_MODE.Imperial)
                 {
                     WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed * 25.4, 0);
                     WP_Width = (float)Math.Round(WeaveProgram[wpindex].WP_Width * 25.4, 1);
@@ -359,7 +359,7 @@ namespace WeldNode
                     // caller's array is not changed.
                     MLArray = new double[] { MLArray[0] * 25.4, MLArray[1] * 25.4, MLArray[2], MLArray[3], MLArray[4] };
                 }
-                else if (unit_mode == 3)
+                else if (unit_mode == (int)UNIT_MODE.Imperial2)
                 {
                     WD_LWSpeed = Math.Round(WeldDevice[wdindex].WD_LWSpeed * 25.4 / 60, 0);
                     WP_Width = (float)Math.Round(WeaveProgram[wpindex].WP_Width * 25.4, 1);
