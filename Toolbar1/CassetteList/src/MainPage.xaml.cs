@@ -132,12 +132,12 @@ namespace Toolbar1
                 },
                 (ObjectRequest _request, ObjectRequest _response) =>
                 {
-                    string myJsonObject = _response.ReturnString;
+                    string constantValue = _response.ReturnString;
                     // Each comma-separated entry loses its last two characters below; entries
                     // shorter than two characters are skipped so Substring never gets a negative
                     // length. For example "ABC12" becomes "ABC", and "AB" becomes an empty string
                     // that is still added.
-                    string[] temp = myJsonObject.Split(',');
+                    string[] temp = constantValue.Split(',');
                     List<string> result = new List<string>();
                     foreach (string t in temp)
                     {
